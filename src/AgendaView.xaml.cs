@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xamarin.Forms;
+using Ralsarex.ZalviDex.ViewModels;
+using System.Threading.Tasks;
+using Ralsarex.ZalviDex.Services;
+using Ralsarex.ZalviDex.Controls;
+using Plugin.Calendars.Abstractions;
+using Xamarin.Essentials;
+
+namespace Ralsarex.ZalviDex
+{
+    public partial class AgendaView : ContentView
+    {
+		private IEnumerable<AgendaEvent> events = new List<AgendaEvent>();
+		private AgendaService AgendaService;
+        TermsOfUseService termsOfUseService = new TermsOfUseService();
+
+		public AgendaView(DateTime startDate)
+        {			
+			InitializeComponent();
+
+            AgendaService = new AgendaService();
+
+            useDeviceCalendarSwitch.IsToggled = AgendaService.ShouldUseDeviceCalendar;
+            useDeviceCalendarSwitch.Toggled += useDeviceCalendarSwitch_Toggled;
+
+            pillCalendar.CurrentDate = new DateTime(startDate.Year, startDate.Month, 1);
+            pillCalendar.DayTapCommand = new Command<DateTime>(OnDayTap);
+            pillCalendar.OnMonthChanged = async () =>
+            {
+                var date = new DateTime(pillCalendar.SelectedYear, pillCalendar.SelectedMonth, 1);
+                MessagingCenter.Send(this, Messages.MONTH_CHANGED, date);
+                LoadData(pillCalendar.SelectedMonth, pillCalendar.SelectedYear);
+            };
+
+            Model = new AgendaViewModel();
+			LoadData(pillCalendar.SelectedMonth, pillCalendar.SelectedYear);
+
+            termsOfUseService.TrackView("Agenda");
+
+            MessagingCenter.Subscribe<AgendaService>(this, Messages.REFRESH_CALENDAR_ANDROID, (s) =>{ LoadData(pillCalendar.SelectedMonth, pillCalendar.SelectedYear); });
+            MessagingCenter.Subscribe<AgendaService>(this, Messages.REFRESH_CALENDAR_IOS, (s) => { LoadData(pillCalendar.SelectedMonth, pillCalendar.SelectedYear); });
+        }
+
+		public AgendaViewModel Model
+		{
+			get { return BindingContext as AgendaViewModel; }
+			set { BindingContext = value; }
+		}
+
+		async Task LoadData(int month, int year)
+		{
+			var calendarCurrentDate = new DateTime(year, month, 1);
+
+			// DayOfWeek counts from Sunday as 0, so stepping back by it lands on the Sunday that
+			// opens the grid's first row. For a month starting on a Wednesday (3) the grid starts
+			// three days earlier.
+			var weekday = ((int)calendarCurrentDate.DayOfWeek);
+			var calendarStartDate = calendarCurrentDate.AddDays(-weekday);
+			// 42 days is six rows of seven, enough for any month however its first day falls.
+			var calendarEndDate = calendarStartDate.AddDays(42);
+
+			// Day status is loaded for the whole grid, not just the month, so leading and trailing
+			// days of neighbouring months also show their status.
+			var monthStatus = AgendaService.GetMonthDayStatus(calendarStartDate, calendarEndDate);
+			pillCalendar.SetStatus(monthStatus.ToArray());
+
+			// The app's own events must be loaded first, because the device events are appended to
+			// this same sequence and it is what SetEvents receives.
+			await LoadEventsAsync(calendarStartDate, calendarEndDate);
+
+            if (AgendaService.ShouldUseDeviceCalendar)
+            {
+                await LoadDeviceEventsAsync(calendarStartDate, calendarEndDate);
+            }
+
+			pillCalendar.SetEvents(events.ToArray());
+		}
+
+		async Task LoadEventsAsync(DateTime calendarStartDate, DateTime calendarEndDate)
+		{
+			await Task.Run(() => { 
+				events = AgendaService.GetMonthEvents(calendarStartDate, calendarEndDate);	
+			});
+		}
+
+		async Task LoadDeviceEventsAsync(DateTime calendarStartDate, DateTime calendarEndDate)
+		{
+			var status = await CheckDeviceCalendarPermissions();
+			if (status != PermissionStatus.Granted)
+				return;
+
+			var deviceEvents = await AgendaService.GetDeviceMonthEvents(calendarStartDate, calendarEndDate);
+
+			// Concat builds a lazy sequence over the existing one, and ToArray in LoadData
+			// evaluates it once.
+			events = events.Concat(deviceEvents);
+		}
+
+        void useDeviceCalendarSwitch_Toggled(object sender, ToggledEventArgs e)
+        {
+            AgendaService.ShouldUseDeviceCalendar = e.Value;
+            LoadData(pillCalendar.SelectedMonth, pillCalendar.SelectedYear);
+        }
+
+        async void OnDayTap(DateTime date)
+		{
+            // Today and past days offer a choice between event and symptoms, while future days go
+            // straight to events, so symptoms are only recorded for days that have come.
+            if (DateTime.Now.Date >= date.Date)
+            {
+                var options = new string[] { Resources.EventName, Resources.Symptoms };
+                var action = await Application.Current.MainPage.DisplayActionSheet(Resources.My_agenda_Select, Resources.My_agenda_Cancel, null, options);
+
+                if (action == null)
+                    return;
+
+                // Both sides are upper-cased so the comparison ignores letter case.
+                if (action.ToUpper() == Resources.EventName.ToUpper())
+                    GoToEventPage(date);
+
+                else if (action.ToUpper() == Resources.Symptoms.ToUpper())
+                {
+                    var dayStatus = AgendaService.GetDayStatusAt(date.Date);
+
+                    // With no stored status for the day, the page is opened from the date alone so
+                    // a new entry can be started.
+                    if (dayStatus == null)
+                        Navigation.PushAsync(new AgendaDayStatusPage(date.Date));
+                    else
+                        Navigation.PushAsync(new AgendaDayStatusPage(dayStatus));
+                }
+            }
+            else
+                GoToEventPage(date);
+		}
+
+        void GoToEventPage(DateTime date)
+        {
+            // An event matches the tapped day when the day falls inside its start and end dates,
+            // inclusive, compared by date only. A three-day event therefore appears on each of its
+            // three days.
+            AgendaEvent[] _events = events.Where(e => (date.Date >= e.StartDate.Date && date.Date <= e.EndDate.Date)).ToArray();
+
+            if (_events == null || _events.Length == 0)
+                Navigation.PushAsync(new AgendaEventPage(date.Date));
+            else
+                Navigation.PushAsync(new AgendaEventPage(_events));
+        }
+
+        void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        {
+            useDeviceCalendarSwitch.IsToggled = !useDeviceCalendarSwitch.IsToggled;
+        }
+
+        public async Task<PermissionStatus> CheckDeviceCalendarPermissions()
+        {
+            var status = await Permissions.CheckStatusAsync<Permissions.CalendarRead>();
+
+            if (status == PermissionStatus.Granted)
+                return status;
+
+            // The explanation alert is shown only when the platform says a rationale is due. The
+            // request is made either way.
+            if (Permissions.ShouldShowRationale<Permissions.CalendarRead>())
+                await Application.Current.MainPage.DisplayAlert(Resources.CalendarPermission_Title, Resources.CalendarPermission_Text, Resources.ok);
+
+            status = await Permissions.RequestAsync<Permissions.CalendarRead>();
+
+            // A refusal also turns the device calendar preference off, so later loads do not keep
+            // asking.
+            if (status != PermissionStatus.Granted)
+                AgendaService.ShouldUseDeviceCalendar = false;
+
+            return status;
+        }
+    }
+}

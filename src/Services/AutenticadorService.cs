@@ -1,0 +1,59 @@
+using System;
+using System.Text;
+using System.Net.Http;
+using Newtonsoft.Json;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+using Ralsarex.ZalviDex.Model;
+
+namespace Ralsarex.ZalviDex.Services
+{
+    public class AutenticadorService
+    {
+        private const string USERNAME = "<USERNAME>";
+        private const string PASSWORD = "<PASSWORD>";
+
+        private const string BASE_URL = "https://autenticador.example";
+
+        private HttpClient _client;
+
+        public AutenticadorService()
+        {
+            var authValue = string.Format("{0}:{1}", USERNAME, PASSWORD);
+            var basicAuthorization = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authValue));
+            _client = new HttpClient();
+            _client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", basicAuthorization);
+        }
+
+        /// <summary>
+        /// Checks a doctor's registration number for a state code; true only when the service
+        /// replies Retorno 2 or 3.
+        /// </summary>
+        public async Task<bool> ValidateCRM(string UF, string CRM)
+        {
+            try
+            {
+                // Both values go into the path unescaped.
+                var url = string.Format("/CFM/{0}/{1}", UF, CRM);
+                var uri = new Uri(BASE_URL + url);
+                var response = await _client.GetAsync(uri);
+
+                if (response.IsSuccessStatusCode)
+                {
+                    var conteudoRetorno = await response.Content.ReadAsStringAsync();
+                    var expanderList = JsonConvert.DeserializeObject<Medico>(conteudoRetorno);
+                    if(expanderList.Retorno == 2 || expanderList.Retorno == 3)
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            
+        }
+    }
+}

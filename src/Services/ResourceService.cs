@@ -1,0 +1,23 @@
+using System.IO;
+using System.Reflection;
+
+namespace Ralsarex.ZalviDex.Services
+{
+    public static class ResourceService
+    {
+        /// <summary>
+        /// Reads a whole embedded resource as text; the name must be the full manifest resource
+        /// name.
+        /// </summary>
+        public static string GetResourceText(Assembly assembly, string resource)
+        {
+            var stream = assembly.GetManifestResourceStream(resource);
+            var text = "";
+            using (var reader = new System.IO.StreamReader(stream))
+            {
+                text = reader.ReadToEnd();
+            }
+            return text;
+        }
+    }
+}
