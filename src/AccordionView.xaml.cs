@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 namespace Ralsarex.ZalviDex
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("AccordionView.xaml")]
     public partial class AccordionView : ContentView
     {
         public AccordionView() => InitializeComponent();

@@ -184,7 +184,7 @@ namespace Ralsarex.ZalviDex
 
             // The notice reads the stored day status, not the tapped column, so it reflects the
             // saved flow value; it needs DayStatus to be non-null here.
-            if ((CycleService.Instance.Phase == CyclePhases.FLEXIABLE) && Model.DayStatus.Flow != Flow.None)
+            if ((CycleService.Instance.Phase == CyclePhases.FLEXIABLE) && Model.DayStatus.Flow != FlowStatus.None)
             {
                 flowMessage.IsVisible = true;
             }

@@ -111,17 +111,17 @@ namespace Ralsarex.ZalviDex
             // straight to events, so symptoms are only recorded for days that have come.
             if (DateTime.Now.Date >= date.Date)
             {
-                var options = new string[] { Resources.EventName, Resources.Symptoms };
-                var action = await Application.Current.MainPage.DisplayActionSheet(Resources.My_agenda_Select, Resources.My_agenda_Cancel, null, options);
+                var options = new string[] { ZalviDex.Resources.EventName, ZalviDex.Resources.Symptoms };
+                var action = await Application.Current.MainPage.DisplayActionSheet(ZalviDex.Resources.My_agenda_Select, ZalviDex.Resources.My_agenda_Cancel, null, options);
 
                 if (action == null)
                     return;
 
                 // Both sides are upper-cased so the comparison ignores letter case.
-                if (action.ToUpper() == Resources.EventName.ToUpper())
+                if (action.ToUpper() == ZalviDex.Resources.EventName.ToUpper())
                     GoToEventPage(date);
 
-                else if (action.ToUpper() == Resources.Symptoms.ToUpper())
+                else if (action.ToUpper() == ZalviDex.Resources.Symptoms.ToUpper())
                 {
                     var dayStatus = AgendaService.GetDayStatusAt(date.Date);
 
@@ -165,7 +165,7 @@ namespace Ralsarex.ZalviDex
             // The explanation alert is shown only when the platform says a rationale is due. The
             // request is made either way.
             if (Permissions.ShouldShowRationale<Permissions.CalendarRead>())
-                await Application.Current.MainPage.DisplayAlert(Resources.CalendarPermission_Title, Resources.CalendarPermission_Text, Resources.ok);
+                await Application.Current.MainPage.DisplayAlert(ZalviDex.Resources.CalendarPermission_Title, ZalviDex.Resources.CalendarPermission_Text, ZalviDex.Resources.ok);
 
             status = await Permissions.RequestAsync<Permissions.CalendarRead>();
 

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Ralsarex.ZalviDex
 {
-    [XamlFilePath("App.xaml")]
     public partial class App : Application
     {
         private TermsOfUseService termsService = new TermsOfUseService();

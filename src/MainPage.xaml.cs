@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Ralsarex.ZalviDex.Services;
 using Newtonsoft.Json;
-using Ralsarex.ZalviDex.Models;
 using System.Threading.Tasks;
 using Plugin.Calendars;
 using Plugin.Calendars.Abstractions;
@@ -77,7 +76,7 @@ namespace Ralsarex.ZalviDex
 
             if (actualVersion > this.termsOfUseService.LastSeenVersion)
             {
-                await DisplayAlert(Resources.WhatsNew_Title, Resources.WhatsNew_Text, Resources.ok);
+                await DisplayAlert(ZalviDex.Resources.WhatsNew_Title, ZalviDex.Resources.WhatsNew_Text, ZalviDex.Resources.ok);
 
                 this.termsOfUseService.LastSeenVersion = actualVersion;
             }

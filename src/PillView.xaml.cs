@@ -66,7 +66,7 @@ namespace Ralsarex.ZalviDex
 
         public void StopBlink()
         {
-            AbortAnimation("blink");
+            this.AbortAnimation("blink");
             // AbortAnimation can stop mid-fade, so opacity is set back to fully visible.
             pillImage.Opacity = 1.0;
             isBlinking = false;

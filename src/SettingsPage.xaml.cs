@@ -34,7 +34,7 @@ namespace Ralsarex.ZalviDex
 			alarmRepeatMinutesPicker.SelectedIndexChanged += AlarmRepeatMinutesPicker_SelectedIndexChanged;
 			for (int i = 0; i < 120; i += 1)
 			{
-				_tookPillList.Add(String.Format(Resources.TookPillList, i), i);
+				_tookPillList.Add(String.Format(ZalviDex.Resources.TookPillList, i), i);
 			}
 			// iOS hides the repeat option and leaves the repeat list empty.
 			if (Device.RuntimePlatform == Device.iOS)
@@ -43,9 +43,9 @@ namespace Ralsarex.ZalviDex
 			}
 			else
 			{
-				_alarmRepeatMinutesList.Add(String.Format(Resources.each_N_minutes, 30), 30);
-				_alarmRepeatMinutesList.Add(String.Format(Resources.each_N_hours, 1), 60);
-				_alarmRepeatMinutesList.Add(String.Format(Resources.each_N_hours, 2), 120);
+				_alarmRepeatMinutesList.Add(String.Format(ZalviDex.Resources.each_N_minutes, 30), 30);
+				_alarmRepeatMinutesList.Add(String.Format(ZalviDex.Resources.each_N_hours, 1), 60);
+				_alarmRepeatMinutesList.Add(String.Format(ZalviDex.Resources.each_N_hours, 2), 120);
 			}
 			foreach (string s in _alarmRepeatMinutesList.Keys)
 			{
@@ -175,14 +175,14 @@ namespace Ralsarex.ZalviDex
 		}
 		private void SetAlarmSounds()
 		{
-			soundPicker.Items.Add(Resources.SOUNDNAME_Default);
-			soundPicker.Items.Add(Resources.SOUNDNAME_cute);
-			soundPicker.Items.Add(Resources.SOUNDNAME_warn);
-			soundPicker.Items.Add(Resources.SOUNDNAME_sparrow);
-			soundPicker.Items.Add(Resources.SOUNDNAME_baby);
-			soundPicker.Items.Add(Resources.SOUNDNAME_chimes);
-			soundPicker.Items.Add(Resources.SOUNDNAME_doorbell);
-			soundPicker.Items.Add(Resources.SOUNDNAME_marimba);
+			soundPicker.Items.Add(ZalviDex.Resources.SOUNDNAME_Default);
+			soundPicker.Items.Add(ZalviDex.Resources.SOUNDNAME_cute);
+			soundPicker.Items.Add(ZalviDex.Resources.SOUNDNAME_warn);
+			soundPicker.Items.Add(ZalviDex.Resources.SOUNDNAME_sparrow);
+			soundPicker.Items.Add(ZalviDex.Resources.SOUNDNAME_baby);
+			soundPicker.Items.Add(ZalviDex.Resources.SOUNDNAME_chimes);
+			soundPicker.Items.Add(ZalviDex.Resources.SOUNDNAME_doorbell);
+			soundPicker.Items.Add(ZalviDex.Resources.SOUNDNAME_marimba);
 			// alarmSoundFileNames must stay in the same order as the names added above; the picker
 			// index maps to a file name. If the stored name is not found, FindIndex gives -1 and
 			// nothing is selected.
@@ -218,7 +218,7 @@ namespace Ralsarex.ZalviDex
 
 				TimeSpan configuredTime = new TimeSpan();
 				configuredTime = new TimeSpan(CycleService.Instance.TakePillConfiguredHourLOCAL_DAYLIGHT, CycleService.Instance.TakePillConfiguredMinuteLOCAL, 0);
-				return string.Format(Resources.AlarmIsOn, configuredTime.ToString(@"hh\:mm"));
+				return string.Format(ZalviDex.Resources.AlarmIsOn, configuredTime.ToString(@"hh\:mm"));
 			}
 		}
 

@@ -157,13 +157,13 @@ namespace Ralsarex.ZalviDex
                         OpenLinkAsync();
                     }
                     else
-                        await DisplayAlert(Resources.ValidateCRM_Title, Resources.ValidateCRM_Error, Resources.ok);
+                        await DisplayAlert(ZalviDex.Resources.ValidateCRM_Title, ZalviDex.Resources.ValidateCRM_Error, ZalviDex.Resources.ok);
                 }
                 else
-                    await DisplayAlert(Resources.ValidateCRM_Title, Resources.ValidateCRM_Text, Resources.ok);
+                    await DisplayAlert(ZalviDex.Resources.ValidateCRM_Title, ZalviDex.Resources.ValidateCRM_Text, ZalviDex.Resources.ok);
             }
             else   
-                await DisplayAlert(Resources.ValidateCRM_Title, Resources.ValidateCRM_InternetConnection, Resources.ok);
+                await DisplayAlert(ZalviDex.Resources.ValidateCRM_Title, ZalviDex.Resources.ValidateCRM_InternetConnection, ZalviDex.Resources.ok);
         }
 
         private async Task OpenLinkAsync()

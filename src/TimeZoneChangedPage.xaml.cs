@@ -19,7 +19,7 @@ namespace Ralsarex.ZalviDex
             // read at that moment; moving the call above this would change what the user sees.
             var newHH = new TimeSpan(CycleService.Instance.TakePillConfiguredHourLOCAL_DAYLIGHT, CycleService.Instance.TakePillConfiguredMinuteLOCAL, 0);
             // The hh\:mm format pads to two digits, e.g. 7 h 5 min shows as "07:05".
-            this.newTimeLabel.Text = string.Format(Resources.TimeZoneChangedMessage2, newHH.ToString(@"hh\:mm"));
+            this.newTimeLabel.Text = string.Format(ZalviDex.Resources.TimeZoneChangedMessage2, newHH.ToString(@"hh\:mm"));
 
             CycleService.Instance.KeepNewTimeZone();
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Xamarin.Forms;
 
 namespace Ralsarex.ZalviDex.Controls
 { 
@@ -537,9 +538,9 @@ namespace Ralsarex.ZalviDex.Controls
             UpdateMoodStatus(frame, currentStatus);
             UpdateObservationStatus(frame, currentStatus);
 
-            // A record whose fields are all NoRegister counts as unmarked, the same as having no
+            // A record whose fields are all None counts as unmarked, the same as having no
             // record.
-            if (currentStatus != null && (currentStatus.Mood != MoodStatus.NoRegister || currentStatus.Flow != FlowStatus.NoRegister || currentStatus.Observation != ObservationsStatus.NoRegister))
+            if (currentStatus != null && (currentStatus.Mood != MoodStatus.None || currentStatus.Flow != FlowStatus.None || currentStatus.Observation != ObservationsStatus.None))
             {
                 ((Xamarin.Forms.Grid)frame.Content).BackgroundColor = MarkedDayBackground;
 

@@ -4,7 +4,6 @@ using System.Net.Http;
 using Newtonsoft.Json;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using Ralsarex.ZalviDex.Model;
 
 namespace Ralsarex.ZalviDex.Services
 {

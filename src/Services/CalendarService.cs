@@ -3,8 +3,8 @@ using System;
 namespace Ralsarex.ZalviDex.Services
 {
     /// <summary>
-    /// All dates go through diff, which only Reset assigns, so Today and Now stay equal to the
-    /// device clock.
+    /// All dates go through diff, which AdvanceDays and AdvanceHours move forward (the debug clock)
+    /// and Reset sets back to zero.
     /// </summary>
     public static class CalendarService
     {
@@ -70,10 +70,12 @@ namespace Ralsarex.ZalviDex.Services
 
         public static void AdvanceDays(int days)
         {
+            diff = diff.Add(TimeSpan.FromDays(days));
         }
 
         public static void AdvanceHours(int hours)
         {
+            diff = diff.Add(TimeSpan.FromHours(hours));
         }
 
         /// <summary>

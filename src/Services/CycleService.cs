@@ -420,14 +420,14 @@ namespace Ralsarex.ZalviDex.Services
         {
             for (DateTime d = startDate; d <= CalendarService.Today; d = d.AddDays(1))
             {
-                // Any missing day gets an unsaved placeholder: TAKEN_VERY_LATE once 24 hours past
+                // Any missing day gets an unsaved placeholder: LATE24 once 24 hours past
                 // the intake time, JUMPED before the cycle start, otherwise NOT_TAKEN_YET.
                 if (pills.Any(p => p.Date == d) == false)
                 {
                     var fakePill = new PillDay()
                     {
                         Date = d,
-                        Status = IsPill24Late(d) ? PillStatus.TAKEN_VERY_LATE : PillStatus.NOT_TAKEN_YET
+                        Status = IsPill24Late(d) ? PillStatus.LATE24 : PillStatus.NOT_TAKEN_YET
                     };
 
                     if (CycleStart != null && d < CycleStart.Date)

@@ -1,4 +1,3 @@
-using Ralsarex.ZalviDex.Model;
 using Newtonsoft.Json;
 using System;
 using System.Net.Http;

@@ -4,10 +4,9 @@ namespace Ralsarex.ZalviDex.ViewModels
     using System.Runtime.CompilerServices;
 
     /// <summary>
-    /// Exposes PropertyChanged and a helper to raise it. The class does not declare
-    /// INotifyPropertyChanged, so bindings will not see it through the interface.
+    /// Exposes PropertyChanged and a helper to raise it.
     /// </summary>
-    public class BaseViewModel
+    public class BaseViewModel : INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;
 

@@ -1,5 +1,4 @@
 using Ralsarex.ZalviDex.Services;
-using Ralsarex.ZalviDex.Views;
 using CarouselView.FormsPlugin.Abstractions;
 using System;
 using System.Collections.Generic;
@@ -82,7 +81,7 @@ namespace Ralsarex.ZalviDex.ViewModels
                 // A new blister starts after every 30th pill unless that pill is a CYCLE_START.
                 // With 30 recorded pills the second blister is opened empty, and Fill then gives
                 // it 30 days starting the day after the last recorded pill.
-                if (count % 30 == 0 && pil.Status != PillStatus.CYCLE_START)
+                if (count % 30 == 0 && pil.DayStatus != DayStatus.CYCLE_START)
                 {
                     blisterNumber++;
                     currentBliter = new BlisterViewModel(blisterNumber, pillTappedAction);
