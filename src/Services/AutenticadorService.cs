@@ -12,7 +12,8 @@ namespace Ralsarex.ZalviDex.Services
         private const string USERNAME = "<USERNAME>";
         private const string PASSWORD = "<PASSWORD>";
 
-        private const string BASE_URL = "https://autenticador.example";
+        // The service's address; AUTENTICADOR_URL points it elsewhere (a local stand-in).
+        private static string BASE_URL => Environment.GetEnvironmentVariable("AUTENTICADOR_URL") ?? "https://autenticador.example";
 
         private HttpClient _client;
 

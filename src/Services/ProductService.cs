@@ -13,7 +13,8 @@ namespace Ralsarex.ZalviDex.Services
     {
         private const string TOKEN = "<JWT_TOKEN>";
         private const string EAN_DO_PRODUTO = "7891106914178";
-        private const string BASE_URL = "https://locatestore.intellibrand.ai/product/";
+        // The service's address; PRODUCT_URL points it elsewhere (a local stand-in).
+        private static string BASE_URL => Environment.GetEnvironmentVariable("PRODUCT_URL") ?? "https://locatestore.intellibrand.ai/product/";
 
         private HttpClient _client;
 

@@ -108,6 +108,8 @@ namespace Ralsarex.ZalviDex.ViewModels
 
         public string PauseDayText => IsAtPause && cycleService.PauseDayCount > 0 ? string.Format(ZalviDex.Resources.pause_day, cycleService.PauseDayCount) : ZalviDex.Resources.pause_count_zero;
 
+        public string PauseButtonText => CanPause ? ZalviDex.Resources.pause_button_text : ZalviDex.Resources.pause_button_not_allowed_text;
+
         public bool IsPauseButtonVisible => IsCycleConfigured && !IsAtPause && UserAction != UserActions.SHOULD_RECYCLE;
 
         public bool IsEditPauseVisible => IsCycleConfigured && (IsFlexible || LastPauseStartPill != null);
@@ -198,7 +200,7 @@ namespace Ralsarex.ZalviDex.ViewModels
             page.AnimateProtectionInfo(cycleService.ProtectionPeriodDayCount > 0);
 
             foreach (var name in new[] { nameof(IsCycleConfigured), nameof(Phase), nameof(IsFlexible), nameof(IsMandatory), nameof(PhaseText), nameof(PhaseHelpText),
-                nameof(MandatoryDaysLeftText), nameof(CanPause), nameof(IsAtPause), nameof(PauseDayText), nameof(IsPauseButtonVisible), nameof(IsEditPauseVisible),
+                nameof(MandatoryDaysLeftText), nameof(CanPause), nameof(IsAtPause), nameof(PauseDayText), nameof(PauseButtonText), nameof(IsPauseButtonVisible), nameof(IsEditPauseVisible),
                 nameof(PauseDialogHeader), nameof(PauseDialogText), nameof(NextPillText), nameof(UserActionTitle), nameof(UserActionText), nameof(UserActionButtonText),
                 nameof(IsUserActionButtonVisible), nameof(ProtectionText), nameof(HasBleedToday), nameof(IsBleedButtonVisible) })
             {

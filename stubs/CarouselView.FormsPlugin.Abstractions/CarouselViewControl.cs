@@ -1,5 +1,6 @@
 // Stand-in for CarouselView.FormsPlugin (not served by NuGet here): a view that shows the item at
-// Position through its ItemTemplate and raises PositionSelected when Position changes.
+// Position (a view item as it is, any other through ItemTemplate) and raises PositionSelected when
+// Position changes.
 using System;
 using System.Collections;
 using System.Linq;
@@ -50,7 +51,8 @@ namespace CarouselView.FormsPlugin.Abstractions
                 return;
 
             var item = items[Position];
-            var view = ItemTemplate?.CreateContent() as View ?? item as View;
+            // Items that are views are shown as they are; others through the template.
+            var view = item as View ?? ItemTemplate?.CreateContent() as View;
             if (view != null && view != item)
                 view.BindingContext = item;
             Content = view;

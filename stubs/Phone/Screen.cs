@@ -111,7 +111,7 @@ namespace Phone
                         Line(label, label.Text ?? label.FormattedText.ToString(), output);
                     return;
                 case Button button:
-                    Line(button, "[" + button.Text + "]", output);
+                    Line(button, "[" + (string.IsNullOrEmpty(button.Text) ? Source(button.ImageSource) : button.Text) + "]", output);
                     return;
                 case ImageButton imageButton:
                     Line(imageButton, "[" + Source(imageButton.Source) + "]", output);
@@ -249,7 +249,20 @@ namespace Phone
             var element = elements[number - 1];
             var argument = parts.Length > 2 ? parts[2] : "";
 
-            switch (parts[0])
+            try
+            {
+                Act(parts[0], element, number, argument);
+            }
+            catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentOutOfRangeException)
+            {
+                Console.WriteLine("?? comando não serve para esse elemento: " + line);
+            }
+            return true;
+        }
+
+        static void Act(string command, Element element, int number, string argument)
+        {
+            switch (command)
             {
                 case "tap":
                     Tap(element, number);
@@ -270,10 +283,9 @@ namespace Phone
                     Swipe(element, argument == "left" ? SwipeDirection.Left : SwipeDirection.Right);
                     break;
                 default:
-                    Console.WriteLine("?? comando desconhecido: " + line);
+                    Console.WriteLine("?? comando desconhecido: " + command);
                     break;
             }
-            return true;
         }
 
         static void Tap(Element element, int number)

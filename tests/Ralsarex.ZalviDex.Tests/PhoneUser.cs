@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Phone;
+using Ralsarex.ZalviDex;
+using Ralsarex.ZalviDex.Services;
+using Xamarin.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Ralsarex.ZalviDex.Tests
+{
+    /// <summary>
+    /// Uses the app on the stand-in phone as a person does: reads the screen, taps, picks, types.
+    /// Each test starts with its own empty data folder.
+    /// </summary>
+    public static class PhoneUser
+    {
+        public static void FreshData()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "zalvidex-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+            PhoneDevice.Setup();
+            MainThread.Run(CalendarService.Reset);
+        }
+
+        /// <summary>Starts the app, as the phone's launcher does.</summary>
+        public static App Start()
+        {
+            var app = PhoneDevice.Launch();
+            MainThread.Settle();
+            return app;
+        }
+
+        /// <summary>A fresh start with the terms accepted and the tutorial seen.</summary>
+        public static App StartAfterFirstRun()
+        {
+            FreshData();
+            var terms = new TermsOfUseService();
+            MainThread.Run(() => { terms.AcceptTerm(); terms.IsFirstRun = false; });
+            return Start();
+        }
+
+        public static string Screen => MainThread.Run(Phone.Screen.Render);
+
+        public static Page Page => MainThread.Run(() => Phone.Screen.DisplayedPage);
+
+        public static T Model<T>() where T : class => MainThread.Run(() => Phone.Screen.DisplayedPage.BindingContext as T);
+
+        public static void Run(Action action)
+        {
+            MainThread.Run(action);
+            MainThread.Settle();
+        }
+
+        /// <summary>The number of the k-th element whose line holds the text.</summary>
+        public static int Find(string text, int k = 1)
+        {
+            var screen = Screen;
+            var hits = Regex.Matches(screen, @"^\s*(\d+)\. (.*)$", RegexOptions.Multiline)
+                .Where(m => m.Groups[2].Value.Contains(text)).Select(m => int.Parse(m.Groups[1].Value)).ToList();
+            Assert.True(hits.Count >= k, $"'{text}' is not on the screen:\n{screen}");
+            return hits[k - 1];
+        }
+
+        public static bool Shows(string text) => Screen.Contains(text);
+
+        public static void Do(string command)
+        {
+            MainThread.Run(() => Phone.Screen.Command(command));
+            MainThread.Settle();
+        }
+
+        public static void Tap(string text, int k = 1) => Do($"tap {Find(text, k)}");
+
+        public static void Pick(string text, int index) => Do($"pick {Find(text)} {index}");
+
+        public static void Type(string text, string value) => Do($"type {Find(text)} {value}");
+
+        public static void Toggle(string text) => Do($"toggle {Find(text)}");
+
+        /// <summary>Answers the alert or action sheet on the screen with one of its buttons.</summary>
+        public static void Answer(string button) => Do(button);
+
+        public static void Back() => Do("back");
+    }
+}

@@ -1,0 +1,68 @@
+using Ralsarex.ZalviDex.Services;
+using Xunit;
+using static Ralsarex.ZalviDex.Tests.PhoneUser;
+
+namespace Ralsarex.ZalviDex.Tests
+{
+    /// <summary>Jobs 1 to 3: start, terms of use, tutorial.</summary>
+    public class StartTests
+    {
+        [Fact]
+        public void StartShowsTermsUntilAcceptedThenTheMainPage()
+        {
+            FreshData();
+            Start();
+            Assert.IsType<TermsOfUsePage>(Page);
+
+            Run(() => new TermsOfUseService().AcceptTerm());
+            Start();
+            Assert.IsType<MainPage>(Page);
+        }
+
+        [Fact]
+        public void AcceptingTheTermsLeadsToTheTutorialAndIsNotAskedAgain()
+        {
+            FreshData();
+            Start();
+            Assert.True(Shows("Ao tocar em Aceito, você concorda com estes termos."));
+
+            Tap("[Aceito]");
+
+            Assert.IsType<TutorialPage>(Page);
+            Back();
+            Assert.IsType<TutorialPage>(Page);
+            Start();
+            Assert.IsType<MainPage>(Page);
+        }
+
+        [Fact]
+        public void TutorialWalksItsTwelvePagesThenGoesToSettingsOnFirstRun()
+        {
+            FreshData();
+            Start();
+            Tap("[Aceito]");
+            Assert.True(Shows("Seja bem-vinda!"));
+
+            for (int i = 0; i < 11; i++)
+                Tap("[Avançar]");
+
+            Assert.True(Shows("Agora vamos primeiro configurar a hora"));
+            Assert.False(Shows("[Avançar]"));
+            Tap("[OK, entendi]");
+            Assert.IsType<SettingsPage>(Page);
+            Assert.True(Shows("[Configurar meu ciclo]"));
+        }
+
+        [Fact]
+        public void TutorialIndicatorJumpsToAPageAndLaterRunsGoBack()
+        {
+            StartAfterFirstRun();
+            Run(() => ((MainPage)Page).Navigation.PushAsync(new TutorialPage(0)));
+            Tap("(circle1.png)", 11);
+
+            Assert.True(Shows("Agora vamos primeiro configurar a hora"));
+            Tap("[OK, entendi]");
+            Assert.IsType<MainPage>(Page);
+        }
+    }
+}
