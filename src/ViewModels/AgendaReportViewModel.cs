@@ -82,8 +82,8 @@ namespace Ralsarex.ZalviDex.ViewModels
         }
 
         /// <summary>
-        /// Each count is a separate repository query over the same inclusive date range, so a
-        /// report runs twenty queries.
+        /// Each count is a separate repository query over the same date range, from startDate up
+        /// to endDate not included, so a report runs twenty queries.
         /// </summary>
         public void LoadData(DateTime startDate, bool fullYear)
         {
@@ -93,17 +93,17 @@ namespace Ralsarex.ZalviDex.ViewModels
             {
                 this.Title = Resources.Agenda_Year_Report;
                 this.CurrentPeriod = $"{Resources.Agenda_Year} {startDate.Year}";
-                // The yearly range runs from startDate to 31 December of its year, so a startDate
-                // later than 1 January shortens the year.
-                endDate = new DateTime(startDate.Year,12,31);
+                // The yearly range runs from startDate to 31 December of its year, included, so a
+                // startDate later than 1 January shortens the year.
+                endDate = new DateTime(startDate.Year + 1, 1, 1);
             }
             else
             {
                 this.Title = Resources.Agenda_Report;
                 this.CurrentPeriod = $"{startDate.ToString("MMMM")} {Resources.Agenda_From} {startDate.Year}";
-                // The month range is inclusive: a start of 1 March gives 1 March to 31 March. A
-                // start of 15 January gives 15 January to 14 February instead.
-                endDate = startDate.AddMonths(1).AddDays(-1);
+                // A start of 1 March gives 1 March to 31 March, included. A start of 15 January
+                // gives 15 January to 14 February instead.
+                endDate = startDate.AddMonths(1);
             }
 
             // With no filters the query counts every stored day status in the range; zero means

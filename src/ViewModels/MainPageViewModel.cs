@@ -179,11 +179,18 @@ namespace Ralsarex.ZalviDex.ViewModels
         public void RefreshStatus(bool reloadPills, bool fullRefresh)
         {
             cycleService.ComputeStatus();
+            IsUndoVisible = false;
 
-            if (reloadPills || Blisters.Count == 0)
+            var reload = reloadPills || Blisters.Count == 0;
+            if (reload)
+                Blisters = new ObservableCollection<BlisterViewModel>(BlisterViewModel.CreateFromTakenPills(cycleService.GetAllPills(), OnPillTapped));
+
+            // Marks are set before the pills are shown or refreshed, so each pill's symbols agree.
+            UpdatePreviews();
+            UpdateLatePillQuestionMarks(true);
+
+            if (reload)
             {
-                var blisters = BlisterViewModel.CreateFromTakenPills(cycleService.GetAllPills(), OnPillTapped);
-                Blisters = new ObservableCollection<BlisterViewModel>(blisters);
                 NotifyPropertyChanged(nameof(Blisters));
                 page.FixBlistersMargin();
             }
@@ -192,9 +199,6 @@ namespace Ralsarex.ZalviDex.ViewModels
                 foreach (var blister in Blisters)
                     blister.RefreshStatus(fullRefresh);
             }
-
-            UpdatePreviews();
-            UpdateLatePillQuestionMarks(true);
 
             IsBlisterEnding = IsCycleConfigured && cycleService.IsBlisterEnding(Blisters.Last().LastPill.PillDay);
             page.AnimateProtectionInfo(cycleService.ProtectionPeriodDayCount > 0);
@@ -502,6 +506,8 @@ namespace Ralsarex.ZalviDex.ViewModels
             {
                 UpdatePreviews();
                 UpdateLatePillQuestionMarks(false);
+                foreach (var blister in Blisters)
+                    blister.RefreshStatus(true);
                 NotifyPropertyChanged(nameof(IsUserActionButtonVisible));
             }
         }

@@ -14,6 +14,7 @@ namespace Phone
             while (true)
             {
                 MainThread.Settle();
+                MainThread.Run(() => (Xamarin.Forms.DependencyService.Get<Ralsarex.ZalviDex.Services.IAlarmService>() as PhoneAlarmService)?.Check());
                 Console.Write(MainThread.Run(Screen.Render));
                 Console.Write("> ");
                 var line = Console.ReadLine();

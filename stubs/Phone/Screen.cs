@@ -152,6 +152,13 @@ namespace Phone
                     if (box.GestureRecognizers.Any() && !box.InputTransparent)
                         Line(box, "(fundo escuro: toque para fechar)", output);
                     return;
+                case Frame day when day.Parent?.Parent?.Parent is Ralsarex.ZalviDex.Controls.PillCalendar calendar:
+                    // A day of the month calendar: its number, its icons, and * when it is marked.
+                    var cell = (Grid)day.Content;
+                    var icons = cell.Children.OfType<Image>().Where(i => i.IsVisible).Select(i => Source(i.Source));
+                    var marked = cell.BackgroundColor == calendar.MarkedDayBackground && calendar.MarkedDayBackground != calendar.DayBackground ? " *" : "";
+                    Line(day, "dia " + cell.Children.OfType<Label>().First().Text + marked + " " + string.Join(" ", icons), output);
+                    return;
                 case PillView pill:
                     var images = pill.Descendants().OfType<Image>().Where(i => i.IsVisible).Select(i => Source(i.Source));
                     Line(pill, "pílula " + ((pill.BindingContext as Ralsarex.ZalviDex.ViewModels.PillDayViewModel)?.PillDay.Date.ToString("dd/MM") ?? "") + " " + string.Join(" + ", images), output);
