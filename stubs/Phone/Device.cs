@@ -38,6 +38,7 @@ namespace Phone
             Setup();
             return MainThread.Run(() =>
             {
+                Screen.Reset();
                 var app = new App();
                 Application.Current = app;
                 app.SendStart();

@@ -26,6 +26,14 @@ namespace Phone
         /// <summary>Prints what happens off the screen (sound, browser, notification, tracking).</summary>
         public static void Off(string text) => Console.WriteLine("  >> " + text);
 
+        /// <summary>Forgets the screen of an app that is gone.</summary>
+        public static void Reset()
+        {
+            Alert = null;
+            ActionSheet = null;
+            shownPage = null;
+        }
+
         public static void Start()
         {
             MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Screen), "Xamarin.SendAlert", (page, args) => Alert = args);

@@ -44,6 +44,51 @@ namespace Ralsarex.ZalviDex.Tests
             return Start();
         }
 
+        /// <summary>
+        /// A fresh start after the first run, with a cycle of pillsTaken pills up to yesterday and
+        /// the pill time at midnight, so today's pill is always due whatever the hour.
+        /// </summary>
+        public static App StartWithCycle(int pillsTaken, bool correctTaken = true)
+        {
+            FreshData();
+            var terms = new TermsOfUseService();
+            MainThread.Run(() =>
+            {
+                terms.AcceptTerm();
+                terms.IsFirstRun = false;
+                var cycle = CycleService.Initialize();
+                PillTimeAtMidnight(cycle);
+                cycle.ResetCycle(pillsTaken, correctTaken);
+            });
+            return Start();
+        }
+
+        public static void PillTimeAtMidnight(CycleService cycle)
+        {
+            var midnight = DateTime.Today.ToUniversalTime();
+            cycle.TakePillConfiguredHourUTC = midnight.Hour;
+            cycle.TakePillConfiguredMinuteUTC = midnight.Minute;
+        }
+
+        public static CycleService Cycle => CycleService.Instance;
+
+        public static PhoneAlarmService Alarm => (PhoneAlarmService)DependencyService.Get<IAlarmService>();
+
+        /// <summary>Moves the app's clock with the main page's debug button.</summary>
+        public static void Days(int days)
+        {
+            for (int i = 0; i < days; i++)
+                Tap("[DEBUG +1 dia]");
+        }
+
+        /// <summary>The pill of the day, as the screen shows it.</summary>
+        public static string Pill(DateTime day)
+        {
+            var line = Screen.Split('\n').FirstOrDefault(l => l.Contains("pílula " + day.ToString("dd/MM") + " "));
+            Assert.True(line != null, $"pill {day:dd/MM} is not on the screen:\n{Screen}");
+            return line;
+        }
+
         public static string Screen => MainThread.Run(Phone.Screen.Render);
 
         public static Page Page => MainThread.Run(() => Phone.Screen.DisplayedPage);
@@ -67,6 +112,13 @@ namespace Ralsarex.ZalviDex.Tests
         }
 
         public static bool Shows(string text) => Screen.Contains(text);
+
+        /// <summary>Asserts that the screen shows the text.</summary>
+        public static void See(string text)
+        {
+            var screen = Screen;
+            Assert.True(screen.Contains(text), $"'{text}' is not on the screen:\n{screen}");
+        }
 
         public static void Do(string command)
         {

@@ -24,7 +24,7 @@ namespace Ralsarex.ZalviDex.Tests
         {
             FreshData();
             Start();
-            Assert.True(Shows("Ao tocar em Aceito, você concorda com estes termos."));
+            See("Ao tocar em Aceito, você concorda com estes termos.");
 
             Tap("[Aceito]");
 
@@ -41,16 +41,16 @@ namespace Ralsarex.ZalviDex.Tests
             FreshData();
             Start();
             Tap("[Aceito]");
-            Assert.True(Shows("Seja bem-vinda!"));
+            See("Seja bem-vinda!");
 
             for (int i = 0; i < 11; i++)
                 Tap("[Avançar]");
 
-            Assert.True(Shows("Agora vamos primeiro configurar a hora"));
+            See("Agora vamos primeiro configurar a hora");
             Assert.False(Shows("[Avançar]"));
             Tap("[OK, entendi]");
             Assert.IsType<SettingsPage>(Page);
-            Assert.True(Shows("[Configurar meu ciclo]"));
+            See("[Configurar meu ciclo]");
         }
 
         [Fact]
@@ -60,7 +60,7 @@ namespace Ralsarex.ZalviDex.Tests
             Run(() => ((MainPage)Page).Navigation.PushAsync(new TutorialPage(0)));
             Tap("(circle1.png)", 11);
 
-            Assert.True(Shows("Agora vamos primeiro configurar a hora"));
+            See("Agora vamos primeiro configurar a hora");
             Tap("[OK, entendi]");
             Assert.IsType<MainPage>(Page);
         }
