@@ -196,7 +196,7 @@ namespace Phone
                 if (cell != null)
                 {
                     cell.BindingContext = item;
-                    text = string.Join(" | ", cell.View.Descendants().OfType<Label>().Where(l => l.IsVisible && ParentsVisible(l, cell.View) && !string.IsNullOrEmpty(l.Text)).Select(l => l.Text));
+                    text = string.Join(" | ", new Element[] { cell.View }.Concat(cell.View.Descendants()).OfType<Label>().Where(l => l.IsVisible && ParentsVisible(l, cell.View) && !string.IsNullOrEmpty(l.Text)).Select(l => l.Text));
                 }
                 else
                 {
