@@ -120,9 +120,12 @@ namespace Ralsarex.ZalviDex.Tests
             Assert.True(screen.Contains(text), $"'{text}' is not on the screen:\n{screen}");
         }
 
+        /// <summary>Carries out one command, then shows the screen as the phone does.</summary>
         public static void Do(string command)
         {
             MainThread.Run(() => Phone.Screen.Command(command));
+            MainThread.Settle();
+            MainThread.Run(Phone.Screen.Show);
             MainThread.Settle();
         }
 
