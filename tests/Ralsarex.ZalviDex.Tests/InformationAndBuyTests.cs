@@ -13,16 +13,6 @@ namespace Ralsarex.ZalviDex.Tests
     {
         HttpListener server;
 
-        static string Printed(Action action)
-        {
-            var output = new StringWriter();
-            var console = Console.Out;
-            Console.SetOut(output);
-            try { action(); }
-            finally { Console.SetOut(console); }
-            return output.ToString();
-        }
-
         static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);

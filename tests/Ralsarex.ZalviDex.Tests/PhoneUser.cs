@@ -141,5 +141,16 @@ namespace Ralsarex.ZalviDex.Tests
         public static void Answer(string button) => Do(button);
 
         public static void Back() => Do("back");
+
+        /// <summary>Runs the action and returns what the phone printed off the screen.</summary>
+        public static string Printed(Action action)
+        {
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try { action(); }
+            finally { Console.SetOut(console); }
+            return output.ToString();
+        }
     }
 }

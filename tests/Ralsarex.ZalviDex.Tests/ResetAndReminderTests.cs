@@ -12,17 +12,6 @@ namespace Ralsarex.ZalviDex.Tests
     {
         static DateTime Today => CalendarService.Today;
 
-        /// <summary>Runs the action and returns what the phone printed off the screen.</summary>
-        static string Printed(Action action)
-        {
-            var output = new StringWriter();
-            var console = Console.Out;
-            Console.SetOut(output);
-            try { action(); }
-            finally { Console.SetOut(console); }
-            return output.ToString();
-        }
-
         [Fact]
         public void ResetWithoutPauseSavesThePillsTakenAndSetsTheReminder()
         {
