@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Ralsarex.ZalviDex.Controls;
 using Ralsarex.ZalviDex.Services;
 using Xunit;
@@ -205,7 +206,7 @@ namespace Ralsarex.ZalviDex.Tests
         }
 
         [Fact]
-        public void EventRangesAndTheNextDaysWindow()
+        public async Task EventRangesAndTheNextDaysWindow()
         {
             StartWithCycle(5);
             var agenda = new AgendaService();
@@ -219,7 +220,7 @@ namespace Ralsarex.ZalviDex.Tests
 
             Assert.Equal(new[] { "antes", "em curso" }, agenda.GetMonthEvents(Today.AddDays(-1), Today.AddDays(-1)).Select(e => e.Name).OrderBy(n => n));
             Assert.Equal(new[] { "depois", "quarto dia" }, agenda.GetMonthEvents(Today.AddDays(5), Today.AddDays(9)).Select(e => e.Name).OrderBy(n => n));
-            Assert.Equal(new[] { "em curso", "quarto dia" }, agenda.GetAgendaEventAtNextDays().Result.Select(e => e.Name).OrderBy(n => n));
+            Assert.Equal(new[] { "em curso", "quarto dia" }, (await agenda.GetAgendaEventAtNextDays()).Select(e => e.Name).OrderBy(n => n));
         }
 
         [Fact]
