@@ -39,6 +39,7 @@ namespace Ralsarex.ZalviDex.ViewModels
 
             UserActionCommand = new Command(DoUserAction);
             UndoCommand = new Command(Undo);
+            DontRemindMeCommand = new Command(() => this.alarmService.SetReminder(cycleService.NextPillDontRemindMeTime, AlarmTypes.PILL_ALARM));
             ConfirmPauseCommand = new Command(() => PauseByUser(true));
             AskPauseCommand = new Command(async () =>
             {
@@ -68,6 +69,7 @@ namespace Ralsarex.ZalviDex.ViewModels
         #region Commands
         public Command UserActionCommand { get; }
         public Command UndoCommand { get; }
+        public Command DontRemindMeCommand { get; }
         public Command ConfirmPauseCommand { get; }
         public Command AskPauseCommand { get; }
         public Command InformBleedCommand { get; }
@@ -162,6 +164,11 @@ namespace Ralsarex.ZalviDex.ViewModels
 
         public bool IsUserActionButtonVisible => IsCycleConfigured && !string.IsNullOrEmpty(UserActionButtonText) && EditMode == PillEditModes.DISABLED;
 
+        /// <summary>
+        /// In the hour before the pill, today's reminder can be skipped for tomorrow's.
+        /// </summary>
+        public bool IsDontRemindMeVisible => IsUserActionButtonVisible && UserAction == UserActions.SHOULD_TAKE_ONE_PILL_1H;
+
         private string ActionText(string prefix)
         {
             if (!IsCycleConfigured || IsAtPause)
@@ -206,7 +213,7 @@ namespace Ralsarex.ZalviDex.ViewModels
             foreach (var name in new[] { nameof(IsCycleConfigured), nameof(Phase), nameof(IsFlexible), nameof(IsMandatory), nameof(PhaseText), nameof(PhaseHelpText),
                 nameof(MandatoryDaysLeftText), nameof(CanPause), nameof(IsAtPause), nameof(PauseDayText), nameof(PauseButtonText), nameof(IsPauseButtonVisible), nameof(IsEditPauseVisible),
                 nameof(PauseDialogHeader), nameof(PauseDialogText), nameof(NextPillText), nameof(UserActionTitle), nameof(UserActionText), nameof(UserActionButtonText),
-                nameof(IsUserActionButtonVisible), nameof(ProtectionText), nameof(HasBleedToday), nameof(IsBleedButtonVisible) })
+                nameof(IsUserActionButtonVisible), nameof(IsDontRemindMeVisible), nameof(ProtectionText), nameof(HasBleedToday), nameof(IsBleedButtonVisible) })
             {
                 NotifyPropertyChanged(name);
             }

@@ -51,6 +51,25 @@ namespace Ralsarex.ZalviDex.Tests
         }
 
         [Fact]
+        public void InTheHourBeforeThePillTodaysReminderCanBeSkipped()
+        {
+            StartWithCycle(5);
+            Run(() =>
+            {
+                var now = DateTime.Now.ToUniversalTime();
+                Cycle.TakePillConfiguredHourUTC = now.Hour;
+                Cycle.TakePillConfiguredMinuteUTC = now.Minute;
+                Cycle.TakeOnePill();
+                CalendarService.AdvanceHours(23);
+            });
+            Start();
+
+            See("[Tomei a pílula]");
+            Tap("[Não me lembre hoje]");
+            Assert.Equal(Cycle.NextPillDontRemindMeTime, Alarm.Reminders[AlarmTypes.PILL_ALARM]);
+        }
+
+        [Fact]
         public void TwoPillsAfterAMissedDay()
         {
             StartWithCycle(5);
