@@ -196,12 +196,7 @@ namespace Ralsarex.ZalviDex.ViewModels
             UpdatePreviews();
             UpdateLatePillQuestionMarks(true);
 
-            if (reload)
-            {
-                NotifyPropertyChanged(nameof(Blisters));
-                page.FixBlistersMargin();
-            }
-            else
+            if (!reload)
             {
                 foreach (var blister in Blisters)
                     blister.RefreshStatus(fullRefresh);
@@ -210,13 +205,10 @@ namespace Ralsarex.ZalviDex.ViewModels
             IsBlisterEnding = IsCycleConfigured && cycleService.IsBlisterEnding(Blisters.Last().LastPill.PillDay);
             page.AnimateProtectionInfo(cycleService.ProtectionPeriodDayCount > 0);
 
-            foreach (var name in new[] { nameof(IsCycleConfigured), nameof(Phase), nameof(IsFlexible), nameof(IsMandatory), nameof(PhaseText), nameof(PhaseHelpText),
-                nameof(MandatoryDaysLeftText), nameof(CanPause), nameof(IsAtPause), nameof(PauseDayText), nameof(PauseButtonText), nameof(IsPauseButtonVisible), nameof(IsEditPauseVisible),
-                nameof(PauseDialogHeader), nameof(PauseDialogText), nameof(NextPillText), nameof(UserActionTitle), nameof(UserActionText), nameof(UserActionButtonText),
-                nameof(IsUserActionButtonVisible), nameof(IsDontRemindMeVisible), nameof(ProtectionText), nameof(HasBleedToday), nameof(IsBleedButtonVisible) })
-            {
-                NotifyPropertyChanged(name);
-            }
+            // An empty name tells the bindings that every property follows the new status.
+            NotifyPropertyChanged(string.Empty);
+            if (reload)
+                page.FixBlistersMargin();
 
             if (IsCycleConfigured && cycleService.DidTimeZoneChanged())
                 navigation.PushModalAsync(new TimeZoneChangedPage());
