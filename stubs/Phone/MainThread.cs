@@ -50,7 +50,10 @@ namespace Phone
             queue.Add(action);
         }
 
-        /// <summary>Posts an animation tick, which does not count as pending work.</summary>
+        /// <summary>
+        /// Posts an animation tick: pending while it waits in the queue, so a settle waits for
+        /// running animations, but not while it runs.
+        /// </summary>
         public static void PostTick(Action action)
         {
             Interlocked.Increment(ref pending);

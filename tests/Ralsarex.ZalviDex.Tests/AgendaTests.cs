@@ -16,22 +16,20 @@ namespace Ralsarex.ZalviDex.Tests
 
         static string MonthName(DateTime date) => date.ToString("MMMM");
 
-        /// <summary>Taps the calendar cell of the day (the grid starts on the Sunday before the 1st).</summary>
-        static void TapDay(DateTime day)
+        /// <summary>
+        /// Which "dia N" line of the month grid is the day: the grid starts on the Sunday before the
+        /// 1st, so a day number can stand there twice.
+        /// </summary>
+        static int Occurrence(DateTime day)
         {
             var first = new DateTime(day.Year, day.Month, 1);
             var gridStart = first.AddDays(-(int)first.DayOfWeek);
-            var k = Enumerable.Range(0, (day - gridStart).Days + 1).Count(i => gridStart.AddDays(i).Day == day.Day);
-            Tap($"dia {day.Day} ", k);
+            return Enumerable.Range(0, (day - gridStart).Days + 1).Count(i => gridStart.AddDays(i).Day == day.Day);
         }
 
-        static string DayLine(DateTime day)
-        {
-            var first = new DateTime(day.Year, day.Month, 1);
-            var gridStart = first.AddDays(-(int)first.DayOfWeek);
-            var k = Enumerable.Range(0, (day - gridStart).Days + 1).Count(i => gridStart.AddDays(i).Day == day.Day);
-            return Screen.Split('\n').Where(l => l.Contains($"dia {day.Day} ")).ElementAt(k - 1);
-        }
+        static void TapDay(DateTime day) => Tap($"dia {day.Day} ", Occurrence(day));
+
+        static string DayLine(DateTime day) => Screen.Split('\n').Where(l => l.Contains($"dia {day.Day} ")).ElementAt(Occurrence(day) - 1);
 
         static void OpenAgenda()
         {
