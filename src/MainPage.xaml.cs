@@ -450,9 +450,11 @@ namespace Ralsarex.ZalviDex
         private void ChangePause_Clicked(object sender, EventArgs e)
         {
             // The dialog closes before the change is applied. ChangePause gets the number of days
-            // as the picker currently shows it.
+            // as the picker currently shows it; with nothing chosen nothing changes.
             this.pauseEditDialog.IsVisible = false;
             this.HideModalBG();
+            if (!this.pauseEditPicker.IsSelected)
+                return;
 
             // Change
             int daysSincePause = this.pauseEditPicker.DaysSincePause;

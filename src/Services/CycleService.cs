@@ -1413,9 +1413,9 @@ namespace Ralsarex.ZalviDex.Services
             // now all pills that happened after this pause and before today
             // are collected and ressetted
             var today = CalendarService.Today;
-            // Only the pause flag and pills from today on are removed; past pills keep their
-            // dates, unlike RemoveCyclePause.
-            var pausedPills = allPills.Where(p => p.Date >= today);
+            // Only the pause flag and the pills after the pause pill from today on are removed;
+            // earlier pills keep their dates, unlike RemoveCyclePause.
+            var pausedPills = allPills.Where(p => p.Date >= today && p.Date > oldPauseStartPill.Date);
             foreach (var pill in pausedPills)
             {
                 repository.DeletePill(pill.PillDayUId);

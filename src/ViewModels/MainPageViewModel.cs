@@ -398,12 +398,8 @@ namespace Ralsarex.ZalviDex.ViewModels
                 return;
 
             alarmService.CancelAllReminderes();
-            if (alarmService.AlarmIsOn)
-            {
-                // The last pause day is told at the pill time, four days after the pause pill.
-                alarmService.SetReminder(pausePill.Date.AddDays(4).Add(cycleService.GetNextPillTakeTime().TimeOfDay), AlarmTypes.PAUSE_ALARM);
-                alarmService.SetReminder(cycleService.GetNextPillTakeTime(), AlarmTypes.PILL_ALARM);
-            }
+            SetPauseReminder(pausePill);
+            SetPillReminder();
             RefreshStatus(true, true);
             ShowUndo(ZalviDex.Resources.PauseStarted);
         }
@@ -434,7 +430,16 @@ namespace Ralsarex.ZalviDex.ViewModels
             // ChangeCyclePauseDay sends CYCLE_RESETED, which reloads the page.
             cycleService.ChangeCyclePauseDay(daysSincePause);
             alarmService.CancelAllReminderes();
+            if (IsAtPause)
+                SetPauseReminder(LastPauseStartPill);
             SetPillReminder();
+        }
+
+        private void SetPauseReminder(PillDay pausePill)
+        {
+            // The last pause day is told at the pill time, four days after the pause pill.
+            if (alarmService.AlarmIsOn)
+                alarmService.SetReminder(pausePill.Date.AddDays(4).Add(cycleService.GetNextPillTakeTime().TimeOfDay), AlarmTypes.PAUSE_ALARM);
         }
         #endregion
 

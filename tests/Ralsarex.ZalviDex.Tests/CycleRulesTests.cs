@@ -201,6 +201,24 @@ namespace Ralsarex.ZalviDex.Tests
         }
 
         [Fact]
+        public void CancellingThePauseOnTheDayOfThePausePillKeepsThatPill()
+        {
+            var cycle = CycleTakenToday(30);
+            OnMain(() =>
+            {
+                cycle.DoPause(out _, out _);
+                cycle.ComputeStatus();
+                cycle.CancelCyclePause();
+                cycle.ComputeStatus();
+                return 0;
+            });
+            Assert.Null(cycle.LastPauseStartPill);
+            Assert.Equal(PillStatus.TAKEN, cycle.GetAllPills().Single(p => p.Date == Today).Status);
+            Assert.DoesNotContain(cycle.GetAllPills(), p => p.Date > Today);
+            Assert.Equal(UserActions.WAIT_NEXT_PILL, cycle.UserAction);
+        }
+
+        [Fact]
         public void ConsecutiveBleedDaysCountUpToFourAndStopAtAGap()
         {
             var cycle = CycleTakenToday(30);

@@ -186,6 +186,37 @@ namespace Ralsarex.ZalviDex.Tests
         }
 
         [Fact]
+        public void ChangingThePauseWithNothingChosenKeepsIt()
+        {
+            StartWithCycle(30);
+            Tap("[Tomei uma pílula]");
+            Tap("[Fazer a pausa]");
+            Tap("[Fazer a pausa]", 2);
+            Tap("[Sim]");
+
+            Tap("[Toque aqui para alterar a pausa]");
+            Tap("[Alterar]");
+            See("A pausa começa amanhã");
+            Assert.Contains("pill_PAUSE.png", Pill(Today));
+        }
+
+        [Fact]
+        public void MovingThePauseSetsTheLastPauseDayReminderAgain()
+        {
+            StartWithCycle(30);
+            Tap("[Tomei uma pílula]");
+            Tap("[Fazer a pausa]");
+            Tap("[Fazer a pausa]", 2);
+            Tap("[Sim]");
+
+            Tap("[Toque aqui para alterar a pausa]");
+            Pick("lista: Selecione", 3);
+            Tap("[Alterar]");
+            Assert.Equal(Today.AddDays(2), Alarm.Reminders[AlarmTypes.PAUSE_ALARM]);
+            Assert.Equal(Today.AddDays(3), Alarm.Reminders[AlarmTypes.PILL_ALARM]);
+        }
+
+        [Fact]
         public void BleedingMessageFollowsTheConsecutiveDaysAndOffersThePause()
         {
             StartWithCycle(30);
