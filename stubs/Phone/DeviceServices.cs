@@ -24,7 +24,8 @@ namespace Phone
 
     /// <summary>
     /// The reminders: each one comes at its time (on the app's clock) with its message and sound;
-    /// a pill reminder repeats every AlarmRepeatMinutes while the alarm is on, until it is replaced.
+    /// a pill reminder repeats every AlarmRepeatMinutes until it is replaced. While the alarm is
+    /// off, as the phone's notifications, none is set and those set before are dropped.
     /// </summary>
     public class PhoneAlarmService : AlarmServiceBase, IAlarmService
     {
@@ -41,6 +42,8 @@ namespace Phone
 
         public void SetReminder(DateTime date, AlarmTypes alarmType = AlarmTypes.PILL_ALARM)
         {
+            if (!AlarmIsOn)
+                return;
             lock (reminders)
                 reminders[alarmType] = date;
             Screen.Off($"lembrete marcado: {alarmType} em {date:dd/MM/yyyy HH:mm}");
@@ -56,6 +59,12 @@ namespace Phone
         /// <summary>Brings every reminder whose time has come.</summary>
         public void Check()
         {
+            if (!AlarmIsOn)
+            {
+                lock (reminders)
+                    reminders.Clear();
+                return;
+            }
             var now = CalendarService.Now;
             List<KeyValuePair<AlarmTypes, DateTime>> due;
             lock (reminders)
@@ -70,7 +79,7 @@ namespace Phone
 
                 lock (reminders)
                 {
-                    if (reminder.Key == AlarmTypes.PILL_ALARM && AlarmIsOn)
+                    if (reminder.Key == AlarmTypes.PILL_ALARM)
                         reminders[reminder.Key] = reminder.Value.AddMinutes(Math.Max(1, AlarmRepeatMinutes) * Math.Floor((now - reminder.Value).TotalMinutes / Math.Max(1, AlarmRepeatMinutes) + 1));
                     else
                         reminders.Remove(reminder.Key);
