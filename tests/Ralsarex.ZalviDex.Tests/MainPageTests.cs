@@ -146,11 +146,7 @@ namespace Ralsarex.ZalviDex.Tests
         [Fact]
         public void PauseCanBeUndoneAndIsRefusedInTheMandatoryPhase()
         {
-            StartWithCycle(30);
-            Tap("[Tomei uma pílula]");
-            Tap("[Fazer a pausa]");
-            Tap("[Fazer a pausa]", 2);
-            Tap("[Sim]");
+            StartPausedToday();
             Tap("[Desfazer]");
             Assert.DoesNotContain("pill_PAUSE.png", Pill(Today));
             See("[Fazer a pausa]");
@@ -161,20 +157,28 @@ namespace Ralsarex.ZalviDex.Tests
             Assert.Equal(1, Screen.Split('\n').Count(l => l.Contains("[Fazer a pausa]") || l.Contains("[Pausa não permitida]")));
         }
 
-        [Fact]
-        public void TheLastPauseDayCanBeChangedOrRemoved()
+        /// <summary>A flexible cycle with today's pill taken and the pause started from the dialog.</summary>
+        static void StartPausedToday()
         {
             StartWithCycle(30);
             Tap("[Tomei uma pílula]");
             Tap("[Fazer a pausa]");
             Tap("[Fazer a pausa]", 2);
             Tap("[Sim]");
+        }
+
+        [Fact]
+        public void TheLastPauseDayCanBeChangedOrRemoved()
+        {
+            StartPausedToday();
 
             Tap("[Toque aqui para alterar a pausa]");
             Pick("lista: Selecione", 3);
             See("lista: Ontem");
             Tap("[Alterar]");
             See("Dia 2 da pausa");
+            Assert.Equal(Today.AddDays(2), Alarm.Reminders[AlarmTypes.PAUSE_ALARM]);
+            Assert.Equal(Today.AddDays(3), Alarm.Reminders[AlarmTypes.PILL_ALARM]);
             Do($"swipe {Find("cartelas: 2 de 2")} right");
             Assert.Contains("pill_PAUSE.png", Pill(Today.AddDays(-2)));
 
@@ -188,32 +192,12 @@ namespace Ralsarex.ZalviDex.Tests
         [Fact]
         public void ChangingThePauseWithNothingChosenKeepsIt()
         {
-            StartWithCycle(30);
-            Tap("[Tomei uma pílula]");
-            Tap("[Fazer a pausa]");
-            Tap("[Fazer a pausa]", 2);
-            Tap("[Sim]");
+            StartPausedToday();
 
             Tap("[Toque aqui para alterar a pausa]");
             Tap("[Alterar]");
             See("A pausa começa amanhã");
             Assert.Contains("pill_PAUSE.png", Pill(Today));
-        }
-
-        [Fact]
-        public void MovingThePauseSetsTheLastPauseDayReminderAgain()
-        {
-            StartWithCycle(30);
-            Tap("[Tomei uma pílula]");
-            Tap("[Fazer a pausa]");
-            Tap("[Fazer a pausa]", 2);
-            Tap("[Sim]");
-
-            Tap("[Toque aqui para alterar a pausa]");
-            Pick("lista: Selecione", 3);
-            Tap("[Alterar]");
-            Assert.Equal(Today.AddDays(2), Alarm.Reminders[AlarmTypes.PAUSE_ALARM]);
-            Assert.Equal(Today.AddDays(3), Alarm.Reminders[AlarmTypes.PILL_ALARM]);
         }
 
         [Fact]
