@@ -25,7 +25,7 @@ namespace Phone
     /// <summary>
     /// The reminders: each one comes at its time (on the app's clock) with its message and sound;
     /// a pill reminder repeats every AlarmRepeatMinutes until it is replaced. While the alarm is
-    /// off, as the phone's notifications, none is set and those set before are dropped.
+    /// off, as the phone's notifications, none is set and none comes: those set before are dropped.
     /// </summary>
     public class PhoneAlarmService : AlarmServiceBase, IAlarmService
     {
@@ -59,16 +59,18 @@ namespace Phone
         /// <summary>Brings every reminder whose time has come.</summary>
         public void Check()
         {
-            if (!AlarmIsOn)
+            var now = CalendarService.Now;
+            List<KeyValuePair<AlarmTypes, DateTime>> due;
+            lock (reminders)
+                due = reminders.Where(r => r.Value <= now).ToList();
+
+            // The switch is read from the preferences only when a reminder is due.
+            if (due.Count > 0 && !AlarmIsOn)
             {
                 lock (reminders)
                     reminders.Clear();
                 return;
             }
-            var now = CalendarService.Now;
-            List<KeyValuePair<AlarmTypes, DateTime>> due;
-            lock (reminders)
-                due = reminders.Where(r => r.Value <= now).ToList();
 
             foreach (var reminder in due)
             {
