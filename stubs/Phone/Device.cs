@@ -19,6 +19,9 @@ namespace Phone
                 return;
             ready = true;
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("pt-BR");
+            // The ticker and timers fire on pool threads: enough of them that a caller waiting on
+            // the main thread never holds back an animation's ticks.
+            System.Threading.ThreadPool.SetMinThreads(16, 16);
             MainThread.Start();
             MainThread.Run(() =>
             {
