@@ -14,6 +14,8 @@ namespace Ralsarex.ZalviDex
     public partial class AgendaView : ContentView
     {
 		private IEnumerable<AgendaEvent> events = new List<AgendaEvent>();
+		// Counts the loads started; only the latest one shows its events.
+		private int loads;
 		private AgendaService AgendaService;
         TermsOfUseService termsOfUseService = new TermsOfUseService();
 
@@ -44,6 +46,17 @@ namespace Ralsarex.ZalviDex
             MessagingCenter.Subscribe<AgendaService>(this, Messages.REFRESH_CALENDAR_IOS, (s) => { LoadData(pillCalendar.SelectedMonth, pillCalendar.SelectedYear); });
         }
 
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            // A view taken off the page (the picker built another) stops reloading on refresh.
+            if (Parent == null)
+            {
+                MessagingCenter.Unsubscribe<AgendaService>(this, Messages.REFRESH_CALENDAR_ANDROID);
+                MessagingCenter.Unsubscribe<AgendaService>(this, Messages.REFRESH_CALENDAR_IOS);
+            }
+        }
+
 		public AgendaViewModel Model
 		{
 			get { return BindingContext as AgendaViewModel; }
@@ -52,6 +65,7 @@ namespace Ralsarex.ZalviDex
 
 		async Task LoadData(int month, int year)
 		{
+			var load = ++loads;
 			var calendarCurrentDate = new DateTime(year, month, 1);
 
 			// DayOfWeek counts from Sunday as 0, so stepping back by it lands on the Sunday that
@@ -68,35 +82,39 @@ namespace Ralsarex.ZalviDex
 			pillCalendar.SetStatus(monthStatus.ToArray());
 
 			// The app's own events must be loaded first, because the device events are appended to
-			// this same sequence and it is what SetEvents receives.
-			await LoadEventsAsync(calendarStartDate, calendarEndDate);
+			// this same sequence and it is what SetEvents receives. Each load keeps its own sequence,
+			// so loads that overlap do not mix their events.
+			var loadedEvents = await LoadEventsAsync(calendarStartDate, calendarEndDate);
 
             if (AgendaService.ShouldUseDeviceCalendar)
             {
-                await LoadDeviceEventsAsync(calendarStartDate, calendarEndDate);
+                loadedEvents = await LoadDeviceEventsAsync(loadedEvents, calendarStartDate, calendarEndDate);
             }
 
+			if (load != loads)
+				return;
+			events = loadedEvents;
 			pillCalendar.SetEvents(events.ToArray());
 		}
 
-		async Task LoadEventsAsync(DateTime calendarStartDate, DateTime calendarEndDate)
+		async Task<IEnumerable<AgendaEvent>> LoadEventsAsync(DateTime calendarStartDate, DateTime calendarEndDate)
 		{
-			await Task.Run(() => { 
-				events = AgendaService.GetMonthEvents(calendarStartDate, calendarEndDate);	
+			return await Task.Run(() => { 
+				return AgendaService.GetMonthEvents(calendarStartDate, calendarEndDate);	
 			});
 		}
 
-		async Task LoadDeviceEventsAsync(DateTime calendarStartDate, DateTime calendarEndDate)
+		async Task<IEnumerable<AgendaEvent>> LoadDeviceEventsAsync(IEnumerable<AgendaEvent> events, DateTime calendarStartDate, DateTime calendarEndDate)
 		{
 			var status = await CheckDeviceCalendarPermissions();
 			if (status != PermissionStatus.Granted)
-				return;
+				return events;
 
 			var deviceEvents = await AgendaService.GetDeviceMonthEvents(calendarStartDate, calendarEndDate);
 
-			// Concat builds a lazy sequence over the existing one, and ToArray in LoadData
+			// Concat builds a lazy sequence over the load's own one, and ToArray in LoadData
 			// evaluates it once.
-			events = events.Concat(deviceEvents);
+			return events.Concat(deviceEvents);
 		}
 
         void useDeviceCalendarSwitch_Toggled(object sender, ToggledEventArgs e)

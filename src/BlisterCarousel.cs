@@ -35,6 +35,8 @@ namespace Ralsarex.ZalviDex
         public static readonly BindableProperty BlistersProperty = BindableProperty.Create(nameof(Blisters), typeof(IList<BlisterViewModel>), typeof(BlisterCarousel), propertyChanged: (BindableObject bindableObject, object oldValue, object newValue) =>
         {
             BlisterCarousel bc = (BlisterCarousel)bindableObject;
+            if (oldValue is System.Collections.ObjectModel.ObservableCollection<BlisterViewModel> oldBlisters)
+                oldBlisters.CollectionChanged -= bc.ObCollection_CollectionChanged;
             bc.BlistersChanged();
         });
 
@@ -132,7 +134,7 @@ namespace Ralsarex.ZalviDex
         private void BlistersChanged()
         {
             // Removing before adding keeps one handler when the same collection is assigned again.
-            // A collection assigned earlier keeps its handler.
+            // A collection assigned earlier lost its handler when it was replaced.
             if(Blisters is System.Collections.ObjectModel.ObservableCollection<BlisterViewModel>)
             {
                 var oblisters = Blisters as System.Collections.ObjectModel.ObservableCollection<BlisterViewModel>;
@@ -150,12 +152,14 @@ namespace Ralsarex.ZalviDex
         private void ObCollection_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             // A reset clears the views and moves the selection back to the first index. Replace
-            // and Move do nothing here.
+            // and Move rebuild every view in the list's order.
             if(e.Action == NotifyCollectionChangedAction.Reset)
             {
                 _stack.Children.Clear();
                 SelectedIndex = 0;
             }
+            if (e.Action == NotifyCollectionChangedAction.Replace || e.Action == NotifyCollectionChangedAction.Move)
+                BlistersChanged();
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
                 if (e.NewItems != null)

@@ -63,6 +63,8 @@ namespace Ralsarex.ZalviDex
 
         private void BindPills()
         {
+            // The pills of a blister set before are removed first.
+            grid.Children.Clear();
             int i = 0;
             int j = 0;
             foreach(PillDayViewModel pill in Blister.Pills)

@@ -52,6 +52,10 @@ namespace Ralsarex.ZalviDex
             if (Device.RuntimePlatform == Device.Android)
                 await Task.Delay(800);
 
+            // StopBlink during the wait cleared the flag: the blink is not started.
+            if (!isBlinking)
+                return;
+
             // Each cycle lasts 1500 ms with a 16 ms tick, so opacity goes 1 to 0 over 750 ms, then
             // back to 1. Returning true repeats it until StopBlink aborts "blink".
             blink.Commit(this, "blink", 16, 1500, Easing.Linear, (v, d) =>

@@ -35,8 +35,8 @@ namespace Ralsarex.ZalviDex
         {
             var instance = (TopBarView)obj;
             // Setting Title here stores the same value again, which raises no further change, and
-            // copies it to the label. A null new value throws here.
-            instance.Title = newValue.ToString();
+            // copies it to the label. A null new value clears the label.
+            instance.Title = (string)newValue;
         }
 
         public bool IsModal { get; set; }

@@ -239,10 +239,10 @@ namespace Ralsarex.ZalviDex.Controls
             // once, or the week-day labels would be added to the grid again on each pass.
             if (firstPainted) return;
 
-            TitleGrid.BackgroundColor = TitleForeground;
-            MonthTitle.TextColor = TitleBackground;
-            PreviousButton.TextColor = TitleBackground;
-            NextButton.TextColor = TitleBackground;
+            TitleGrid.BackgroundColor = TitleBackground;
+            MonthTitle.TextColor = TitleForeground;
+            PreviousButton.TextColor = TitleForeground;
+            NextButton.TextColor = TitleForeground;
 
 
 
@@ -308,9 +308,9 @@ namespace Ralsarex.ZalviDex.Controls
             for (int i = 0; i <= 6; i++)
                 calendarGrid.ColumnDefinitions.Add(new Xamarin.Forms.ColumnDefinition { Width = new Xamarin.Forms.GridLength(1, Xamarin.Forms.GridUnitType.Star) });
 
-            // There are eight rows: row 0 is sized Auto for the week-day labels, and rows 1 to 6
+            // There are seven rows: row 0 is sized Auto for the week-day labels, and rows 1 to 6
             // share the remaining height equally.
-            for (int i = 0; i <= 7; i++)
+            for (int i = 0; i <= 6; i++)
             {
                 Xamarin.Forms.GridUnitType rowSize = Xamarin.Forms.GridUnitType.Star;
 
@@ -447,11 +447,12 @@ namespace Ralsarex.ZalviDex.Controls
         void UpdateCalendarDates()
         {
 
-            // The 42 cells begin on the Sunday of the week that holds CurrentDate. For example, if
-            // CurrentDate is a Wednesday, DayOfWeek is 3 and the first cell is three days earlier.
-            // 42 cells are six full weeks.
-            int dow = (int)CurrentDate.DayOfWeek;
-            DateTime initialDate = CurrentDate.AddDays(-dow);
+            // The 42 cells begin on the Sunday of the week that holds the 1st of CurrentDate's
+            // month. For example, if the 1st is a Wednesday, DayOfWeek is 3 and the first cell is
+            // three days earlier. 42 cells are six full weeks.
+            var firstOfMonth = CurrentDate.AddDays(1 - CurrentDate.Day);
+            int dow = (int)firstOfMonth.DayOfWeek;
+            DateTime initialDate = firstOfMonth.AddDays(-dow);
 
             for (int i = 0; i < 42; i++)
             {
@@ -484,14 +485,15 @@ namespace Ralsarex.ZalviDex.Controls
             // This must use the same start as UpdateCalendarDates and the DayTapCommand setter.
             // Otherwise a cell's icons, its label and its tap parameter would refer to different
             // days.
-            var dow = (int)CurrentDate.DayOfWeek;
-            var initialDate = CurrentDate.AddDays(-dow);
+            var firstOfMonth = CurrentDate.AddDays(1 - CurrentDate.Day);
+            var dow = (int)firstOfMonth.DayOfWeek;
+            var initialDate = firstOfMonth.AddDays(-dow);
 
             for (int i = 0; i < 42; i++)
             {
                 UpdateStatus(DateFrames[i], initialDate.AddDays(i));
-                // UpdateEvents runs after UpdateStatus and sets the same background property.
-                // Whatever UpdateEvents chooses is what the cell shows.
+                // UpdateEvents runs after UpdateStatus and marks the background of event days;
+                // other days keep what UpdateStatus chose.
                 UpdateEvents(DateFrames[i], initialDate.AddDays(i));
             }
 
@@ -732,10 +734,6 @@ namespace Ralsarex.ZalviDex.Controls
                 ((Xamarin.Forms.Grid)frame.Content).BackgroundColor = MarkedDayBackground;
 
             }
-            else
-            {
-                ((Xamarin.Forms.Grid)frame.Content).BackgroundColor = DayBackground;
-            }
 
         }
 
@@ -786,8 +784,9 @@ namespace Ralsarex.ZalviDex.Controls
                 // The tap parameter for each cell is recomputed here because the command can be
                 // assigned before any layout has happened. The start date must match
                 // UpdateCalendarDates.
-                var dow = (int)CurrentDate.DayOfWeek;
-                DateTime initialDate = CurrentDate.AddDays(-dow);
+                var firstOfMonth = CurrentDate.AddDays(1 - CurrentDate.Day);
+                var dow = (int)firstOfMonth.DayOfWeek;
+                DateTime initialDate = firstOfMonth.AddDays(-dow);
 
                 for (int i = 0; i < 42; i++)
                 {

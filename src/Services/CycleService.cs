@@ -836,6 +836,8 @@ namespace Ralsarex.ZalviDex.Services
 
         public void ResetCycleWithPause(int pillsTakenOnBlister, int daysSinceStartPause, bool correctTaken = true)
         {
+            // The calendar is reset before Today is read, so the dates below use the real date.
+            CalendarService.Reset();
             var today = CalendarService.Today;
 
             DateTime pillDate = today;
@@ -858,7 +860,6 @@ namespace Ralsarex.ZalviDex.Services
                 inPauseNow = true;
             }
             
-            CalendarService.Reset();
             List<PillDay> pillCollection = new List<PillDay>();
             
             // Second, create the new blister with 24 pills, 

@@ -35,6 +35,7 @@ namespace Ralsarex.ZalviDex.ViewModels
         /// </summary>
         private async void ShowError(string message)
         {
+            Loading(false);
             await Application.Current.MainPage.DisplayAlert(Resources.ValidateCRM_Title, message, Resources.ok);
             await navigation.PushAsync(new BuyPage());
         }
@@ -52,8 +53,8 @@ namespace Ralsarex.ZalviDex.ViewModels
                 var products = await productService.GetProduct();
                 if (products != null && products.Offers != null)
                 {
-                    // The spinner is turned off only on the success path; every error branch
-                    // leaves IsLoading true.
+                    // The spinner is turned off here on the success path, and by ShowError on
+                    // every error branch.
                     Loading(false);
 
                     this.Offers = new ObservableCollection<Offers>(products.Offers);

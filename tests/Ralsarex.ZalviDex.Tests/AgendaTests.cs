@@ -52,6 +52,9 @@ namespace Ralsarex.ZalviDex.Tests
 
             See(MonthName(Today));
             Assert.Contains("symptom_Acne.png flow_High.png mood_Sad.png", DayLine(Today));
+            var calendar = (PillCalendar)Phone.MainThread.Run(() => ((AgendaView)((Xamarin.Forms.StackLayout)Page.FindByName("DynamicPageView")).Children[0]).FindByName("pillCalendar"));
+            var title = (Xamarin.Forms.Grid)((Xamarin.Forms.Grid)calendar.Content).Children[0];
+            Assert.Equal((calendar.TitleBackground, calendar.TitleForeground), (title.BackgroundColor, ((Xamarin.Forms.Label)title.Children[1]).TextColor));
             Assert.EndsWith("*", DayLine(Today.AddDays(1)).TrimEnd());
 
             Tap("[<ff054>]");
@@ -166,6 +169,28 @@ namespace Ralsarex.ZalviDex.Tests
             See("entrada: Casamento_");
             See("Este evento está no seu calendário Pessoal");
             Assert.False(Shows("[Salvar]"));
+        }
+
+        [Fact]
+        public void MonthChangesWhileTheEventsLoadShowEachEventOnce()
+        {
+            OpenAgenda();
+            var nextFirst = new DateTime(Today.Year, Today.Month, 1).AddMonths(1);
+            File.WriteAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "calendars.json"),
+                $"[{{\"Name\": \"Pessoal\", \"Events\": [{{\"Name\": \"Réveillon\", \"Start\": \"{nextFirst:yyyy-MM-dd}T00:00:00\", \"End\": \"{nextFirst.AddDays(1):yyyy-MM-dd}T00:00:00\", \"AllDay\": true}}]}}]");
+            Toggle("chave: desligada");
+            if (Phone.Screen.Alert != null)
+                Answer("OK");
+
+            // Next and back again before either month's events have come back to the main thread.
+            var next = Find("[<ff054>]");
+            var previous = Find("[<ff053>]");
+            Run(() => { Phone.Screen.Command($"tap {next}"); Phone.Screen.Command($"tap {previous}"); System.Threading.Thread.Sleep(500); });
+
+            See(MonthName(Today));
+            Tap("dia 1 ", 2);
+            See("entrada: Réveillon_");
+            Assert.False(Shows("Outros eventos neste dia"));
         }
 
         [Fact]

@@ -358,6 +358,7 @@ namespace Ralsarex.ZalviDex.Tests
         public void DebugClockMovesEverythingOnThePage()
         {
             StartWithCycle(5);
+            AwayFromMidnight();
             Tap("[Tomei uma pílula]");
             var before = Screen;
 

@@ -70,6 +70,16 @@ namespace Ralsarex.ZalviDex.Tests
             cycle.TakePillConfiguredMinuteUTC = midnight.Minute;
         }
 
+        /// <summary>
+        /// For tests that move the app's clock by an hour: in the last hour of the day the clock is
+        /// set an hour back first, so that hour stays on the same day.
+        /// </summary>
+        public static void AwayFromMidnight()
+        {
+            if (CalendarService.Now.Hour == 23)
+                Run(() => CalendarService.AdvanceHours(-1));
+        }
+
         public static CycleService Cycle => CycleService.Instance;
 
         public static PhoneAlarmService Alarm => (PhoneAlarmService)DependencyService.Get<IAlarmService>();

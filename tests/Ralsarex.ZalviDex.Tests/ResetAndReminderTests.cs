@@ -84,6 +84,7 @@ namespace Ralsarex.ZalviDex.Tests
         public void TheReminderComesAtThePillTimeRepeatsAndStopsWhenThePillIsTaken()
         {
             StartWithCycle(5);
+            AwayFromMidnight();
             Tap("[Tomei uma pílula]");
             Assert.Equal(Today.AddDays(1), Alarm.Reminders[AlarmTypes.PILL_ALARM]);
 
@@ -133,7 +134,8 @@ namespace Ralsarex.ZalviDex.Tests
         public void ResetWithPauseAfterThePauseEndedStartsTheNewBlister()
         {
             StartWithCycle(5);
-            Run(() => { Cycle.ResetCycleWithPause(10, 7); Cycle.ComputeStatus(); });
+            // The debug clock was moved: the reset goes back to the real date, and so do its dates.
+            Run(() => { CalendarService.AdvanceDays(3); Cycle.ResetCycleWithPause(10, 7); Cycle.ComputeStatus(); });
 
             var pills = Cycle.GetAllPills();
             Assert.Equal(Today.AddDays(-7), pills.Single(p => p.DayStatus == DayStatus.PAUSE_START).Date);
