@@ -104,17 +104,17 @@ namespace Ralsarex.ZalviDex
 			});
 		}
 
-		async Task<IEnumerable<AgendaEvent>> LoadDeviceEventsAsync(IEnumerable<AgendaEvent> events, DateTime calendarStartDate, DateTime calendarEndDate)
+		async Task<IEnumerable<AgendaEvent>> LoadDeviceEventsAsync(IEnumerable<AgendaEvent> loadedEvents, DateTime calendarStartDate, DateTime calendarEndDate)
 		{
 			var status = await CheckDeviceCalendarPermissions();
 			if (status != PermissionStatus.Granted)
-				return events;
+				return loadedEvents;
 
 			var deviceEvents = await AgendaService.GetDeviceMonthEvents(calendarStartDate, calendarEndDate);
 
 			// Concat builds a lazy sequence over the load's own one, and ToArray in LoadData
 			// evaluates it once.
-			return events.Concat(deviceEvents);
+			return loadedEvents.Concat(deviceEvents);
 		}
 
         void useDeviceCalendarSwitch_Toggled(object sender, ToggledEventArgs e)

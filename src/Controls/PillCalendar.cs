@@ -444,15 +444,23 @@ namespace Ralsarex.ZalviDex.Controls
             }
         }
 
+        /// <summary>
+        /// The 42 cells begin on the Sunday of the week that holds the 1st of CurrentDate's month.
+        /// For example, if the 1st is a Wednesday, DayOfWeek is 3 and the first cell is three days
+        /// earlier. 42 cells are six full weeks.
+        /// </summary>
+        DateTime GridStartDate
+        {
+            get
+            {
+                var firstOfMonth = CurrentDate.AddDays(1 - CurrentDate.Day);
+                return firstOfMonth.AddDays(-(int)firstOfMonth.DayOfWeek);
+            }
+        }
+
         void UpdateCalendarDates()
         {
-
-            // The 42 cells begin on the Sunday of the week that holds the 1st of CurrentDate's
-            // month. For example, if the 1st is a Wednesday, DayOfWeek is 3 and the first cell is
-            // three days earlier. 42 cells are six full weeks.
-            var firstOfMonth = CurrentDate.AddDays(1 - CurrentDate.Day);
-            int dow = (int)firstOfMonth.DayOfWeek;
-            DateTime initialDate = firstOfMonth.AddDays(-dow);
+            DateTime initialDate = GridStartDate;
 
             for (int i = 0; i < 42; i++)
             {
@@ -482,12 +490,9 @@ namespace Ralsarex.ZalviDex.Controls
 
         void UpdateCalendarStatus()
         {
-            // This must use the same start as UpdateCalendarDates and the DayTapCommand setter.
-            // Otherwise a cell's icons, its label and its tap parameter would refer to different
-            // days.
-            var firstOfMonth = CurrentDate.AddDays(1 - CurrentDate.Day);
-            var dow = (int)firstOfMonth.DayOfWeek;
-            var initialDate = firstOfMonth.AddDays(-dow);
+            // The same start as UpdateCalendarDates and the DayTapCommand setter, so a cell's
+            // icons, its label and its tap parameter refer to the same day.
+            var initialDate = GridStartDate;
 
             for (int i = 0; i < 42; i++)
             {
@@ -782,11 +787,9 @@ namespace Ralsarex.ZalviDex.Controls
             {
                 dayTapCommand = value;
                 // The tap parameter for each cell is recomputed here because the command can be
-                // assigned before any layout has happened. The start date must match
+                // assigned before any layout has happened, from the same start as
                 // UpdateCalendarDates.
-                var firstOfMonth = CurrentDate.AddDays(1 - CurrentDate.Day);
-                var dow = (int)firstOfMonth.DayOfWeek;
-                DateTime initialDate = firstOfMonth.AddDays(-dow);
+                DateTime initialDate = GridStartDate;
 
                 for (int i = 0; i < 42; i++)
                 {

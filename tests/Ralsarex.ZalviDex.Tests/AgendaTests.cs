@@ -31,6 +31,16 @@ namespace Ralsarex.ZalviDex.Tests
 
         static string DayLine(DateTime day) => Screen.Split('\n').Where(l => l.Contains($"dia {day.Day} ")).ElementAt(Occurrence(day) - 1);
 
+        /// <summary>The phone's calendar "Pessoal" with one all-day event, shown in the agenda.</summary>
+        static void ShowDeviceCalendar(string name, DateTime start, DateTime end)
+        {
+            File.WriteAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "calendars.json"),
+                $"[{{\"Name\": \"Pessoal\", \"Events\": [{{\"Name\": \"{name}\", \"Start\": \"{start:yyyy-MM-dd}T00:00:00\", \"End\": \"{end:yyyy-MM-dd}T00:00:00\", \"AllDay\": true}}]}}]");
+            Toggle("chave: desligada");
+            if (Phone.Screen.Alert != null)
+                Answer("OK");
+        }
+
         static void OpenAgenda()
         {
             StartWithCycle(5);
@@ -154,13 +164,9 @@ namespace Ralsarex.ZalviDex.Tests
         {
             OpenAgenda();
             var start = Today.AddDays(2);
-            File.WriteAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "calendars.json"),
-                $"[{{\"Name\": \"Pessoal\", \"Events\": [{{\"Name\": \"Casamento\", \"Start\": \"{start:yyyy-MM-dd}T00:00:00\", \"End\": \"{start.AddDays(2):yyyy-MM-dd}T00:00:00\", \"AllDay\": true}}]}}]");
             Assert.DoesNotContain("*", DayLine(start));
 
-            Toggle("chave: desligada");
-            if (Phone.Screen.Alert != null)
-                Answer("OK");
+            ShowDeviceCalendar("Casamento", start, start.AddDays(2));
 
             Assert.EndsWith("*", DayLine(start).TrimEnd());
             Assert.EndsWith("*", DayLine(start.AddDays(1)).TrimEnd());
@@ -176,11 +182,7 @@ namespace Ralsarex.ZalviDex.Tests
         {
             OpenAgenda();
             var nextFirst = new DateTime(Today.Year, Today.Month, 1).AddMonths(1);
-            File.WriteAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "calendars.json"),
-                $"[{{\"Name\": \"Pessoal\", \"Events\": [{{\"Name\": \"Réveillon\", \"Start\": \"{nextFirst:yyyy-MM-dd}T00:00:00\", \"End\": \"{nextFirst.AddDays(1):yyyy-MM-dd}T00:00:00\", \"AllDay\": true}}]}}]");
-            Toggle("chave: desligada");
-            if (Phone.Screen.Alert != null)
-                Answer("OK");
+            ShowDeviceCalendar("Réveillon", nextFirst, nextFirst.AddDays(1));
 
             // Next and back again before either month's events have come back to the main thread.
             var next = Find("[<ff054>]");
