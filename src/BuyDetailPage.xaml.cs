@@ -29,8 +29,9 @@ namespace Ralsarex.ZalviDex
         {
             ((ListView)sender).SelectedItem = null;
 
-            // Selection was cleared just above, so this check protects against the reentrant call
-            // with a null item.
+            // Xamarin.Forms applies the clearing above only after this selection's change is done,
+            // so the tapped item is still selected here; the call that the clearing makes next
+            // comes with no item and opens nothing.
             if (lstProducts.SelectedItem != null)
             {
                 Offers offer = (Offers)e.SelectedItem;

@@ -134,7 +134,7 @@ namespace Ralsarex.ZalviDex
         {
             if(CanSkipCRMValidation())
             { 
-                OpenLinkAsync();
+                await OpenLinkAsync();
                 return;
             }
 
@@ -154,7 +154,7 @@ namespace Ralsarex.ZalviDex
                         keyValueStorageService.SetString("DOCTOR_CRM", CRM);
                         keyValueStorageService.SetString("DOCTOR_UF", UF);
 
-                        OpenLinkAsync();
+                        await OpenLinkAsync();
                     }
                     else
                         await DisplayAlert(ZalviDex.Resources.ValidateCRM_Title, ZalviDex.Resources.ValidateCRM_Error, ZalviDex.Resources.ok);
