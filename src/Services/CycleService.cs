@@ -841,11 +841,11 @@ namespace Ralsarex.ZalviDex.Services
             var today = CalendarService.Today;
 
             DateTime pillDate = today;
-            // Example: daysSinceStartPause 2 on day 10 gives a cycle start on day 8, a pause start
-            // on day 12 and the next blister on day 13.
-            DateTime cycleStartDate = today.AddDays(-daysSinceStartPause).Date;
-            DateTime pauseStartDate = cycleStartDate.AddDays(4);
-            DateTime nextBlisterDate = cycleStartDate.AddDays(5);
+            // Example: daysSinceStartPause 2 on day 10 gives the pause pill on day 8, the last
+            // pause day on day 12 and the next blister on day 13.
+            DateTime pauseStartDate = today.AddDays(-daysSinceStartPause).Date;
+            DateTime pauseEndDate = pauseStartDate.AddDays(4);
+            DateTime nextBlisterDate = pauseStartDate.AddDays(5);
             bool inPauseNow = false;
             PillStatus status = correctTaken ? PillStatus.TAKEN : PillStatus.TAKEN_LATE;
 
@@ -855,8 +855,8 @@ namespace Ralsarex.ZalviDex.Services
             if (nextBlisterDate > today)
             {
                 //> subtract the pause days and create the old blister days
-                pillDate = nextBlisterDate; // pauseEndDate = nextBlisterDate
-                nextBlisterDate = cycleStartDate.AddDays(-24);
+                pillDate = nextBlisterDate;
+                nextBlisterDate = pauseStartDate.AddDays(-24);
                 inPauseNow = true;
             }
             
@@ -864,14 +864,12 @@ namespace Ralsarex.ZalviDex.Services
             
             // Second, create the new blister with 24 pills, 
             // and the old blister, jump pills or need Today until the cycle start
-            pillDate = CreateBlisterPillsForReset(pillCollection, pillDate, pillsTakenOnBlister, nextBlisterDate, cycleStartDate, pauseStartDate, inPauseNow, status);
+            pillDate = CreateBlisterPillsForReset(pillCollection, pillDate, pillsTakenOnBlister, nextBlisterDate, pauseStartDate, pauseEndDate, inPauseNow, status);
             // More blocks of 30 are added until the date walks past nextBlisterDate. The count cap
             // of 150 bounds the loop if the date never gets there.
             while (nextBlisterDate <= pillDate && pillCollection.Count <= 150) // 120 = blister; 24+ = blister; 4+ = pause
             {
-                // The arguments are passed in a different order from the parameter names:
-                // nextBlisterDate goes to cycleStartDate, and so on.
-                pillDate = CreateBlisterPillsForReset(pillCollection, pillDate, 30, nextBlisterDate, cycleStartDate, pauseStartDate, inPauseNow, status);
+                pillDate = CreateBlisterPillsForReset(pillCollection, pillDate, 30, nextBlisterDate, pauseStartDate, pauseEndDate, inPauseNow, status);
             }
 
             // Save to DB
