@@ -32,7 +32,7 @@ namespace Ralsarex.ZalviDex.Services
 
         public static CycleService Initialize(IRepository repository = null, IKeyValueStorage keyValueStorageService = null)
         {
-            repository = repository ?? new Ralsarex.ZalviDex.Data.Repository();
+            repository = repository ?? new Repository();
             keyValueStorageService = keyValueStorageService ?? DependencyService.Get<IKeyValueStorage>();
 
             Instance = new CycleService(repository, keyValueStorageService);
@@ -344,7 +344,7 @@ namespace Ralsarex.ZalviDex.Services
             NextPillTime = GetNextPillTakeTime(lastPillTaken);
 
             //First calculate when tomorrow
-            var tomorrow = System.DateTime.Today.AddDays(1);
+            var tomorrow = DateTime.Today.AddDays(1);
             //Than define, what time is the current configured send by user
             NextPillDontRemindMeTime = SetDateHour(tomorrow, TakePillConfiguredHourLOCAL_DAYLIGHT, TakePillConfiguredMinuteLOCAL);
 
@@ -509,12 +509,9 @@ namespace Ralsarex.ZalviDex.Services
 
             // if user have paused it mean that he have taken the last 120 pill blister pill
             // otherwise it is still impossible to get into this 'if'          
-            DateTime cycleEndDay;
             // The last pill of a 120-day cycle falls 119 days after the start. This throws if
             // CycleStart is null.
-            DateTime cycleEndWithoutPauseDay = CycleStart.Date.Date;
-            cycleEndWithoutPauseDay = cycleEndWithoutPauseDay.Date;
-            cycleEndDay = cycleEndWithoutPauseDay.AddDays(119);
+            DateTime cycleEndDay = CycleStart.Date.Date.AddDays(CYCLE_TOTAL_DAYS - 1);
 
             // Reading the property rather than the parameter gives the same value here, since
             // ComputePause set both.
@@ -708,7 +705,7 @@ namespace Ralsarex.ZalviDex.Services
         {
             // Only the base offset is compared, so a daylight saving switch is not counted as a
             // change.
-            return (SavedTimezoneOffset != (int)TimeZoneInfo.Local.BaseUtcOffset.TotalMinutes) ? true : false;
+            return SavedTimezoneOffset != (int)TimeZoneInfo.Local.BaseUtcOffset.TotalMinutes;
         }
 
         public void KeepNewTimeZone()
@@ -1266,7 +1263,7 @@ namespace Ralsarex.ZalviDex.Services
             {
                 nextCycleStart = new PillDay()
                 {
-                    PillDayUId = System.Guid.NewGuid().ToString(),
+                    PillDayUId = Guid.NewGuid().ToString(),
                     Status = PillStatus.NOT_TAKEN_YET,
                     Date = pauseStartPill.Date.AddDays(5),
                     DayStatus = DayStatus.NORMAL
@@ -1297,8 +1294,6 @@ namespace Ralsarex.ZalviDex.Services
 
                 indexOfNextCycleStart++;
             }
-            
-            return;
         }
 
         /// <summary>
