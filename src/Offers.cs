@@ -10,7 +10,7 @@ namespace Ralsarex.ZalviDex
         public string Retailer  { get; set; }
         public bool Available  { get; set; }
         public string Url  { get; set; }
-        public System.DateTime MonitoringDate  { get; set; }
+        public DateTime MonitoringDate  { get; set; }
         public string RetailerLogo  { get; set; }
         public double Price  { get; set; }
         public double? FidelityPrice  { get; set; }

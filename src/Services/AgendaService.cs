@@ -80,9 +80,7 @@ namespace Ralsarex.ZalviDex.Services
 
                         // Only the date part of start and end is kept, so events shorter than a
                         // day collapse to a single day.
-                        DateTime endDateEv;
-
-                        endDateEv = ev.End.Date;
+                        DateTime endDateEv = ev.End.Date;
                         //Only happens on all dat events. Xamarin.Android gives a weird date(+1) as endDate
                         if (endDateEv.Date == endDateEv && ev.AllDay)
                         {

@@ -20,7 +20,7 @@ namespace Ralsarex.ZalviDex.Services
         public AutenticadorService()
         {
             var authValue = string.Format("{0}:{1}", USERNAME, PASSWORD);
-            var basicAuthorization = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authValue));
+            var basicAuthorization = Convert.ToBase64String(Encoding.UTF8.GetBytes(authValue));
             _client = new HttpClient();
             _client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", basicAuthorization);
         }
@@ -41,8 +41,8 @@ namespace Ralsarex.ZalviDex.Services
                 if (response.IsSuccessStatusCode)
                 {
                     var conteudoRetorno = await response.Content.ReadAsStringAsync();
-                    var expanderList = JsonConvert.DeserializeObject<Medico>(conteudoRetorno);
-                    if(expanderList.Retorno == 2 || expanderList.Retorno == 3)
+                    var medico = JsonConvert.DeserializeObject<Medico>(conteudoRetorno);
+                    if(medico.Retorno == 2 || medico.Retorno == 3)
                     {
                         return true;
                     }

@@ -14,11 +14,7 @@ namespace Ralsarex.ZalviDex.Services
         {
             get
             {
-                DateTime now = DateTime.Now;
-
-                now = now.Add(diff);
-
-                return now.Date;
+                return DateTime.Now.Add(diff).Date;
             }
         }
 

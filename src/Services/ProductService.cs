@@ -36,12 +36,12 @@ namespace Ralsarex.ZalviDex.Services
                 if (response.IsSuccessStatusCode)
                 {
                     var conteudoRetorno = await response.Content.ReadAsStringAsync();
-                    var expanderList = JsonConvert.DeserializeObject<ProductResponse>(conteudoRetorno);
+                    var productResponse = JsonConvert.DeserializeObject<ProductResponse>(conteudoRetorno);
                     // The body holds its own status; only 200 there returns Data, even when the
                     // HTTP status already succeeded.
-                    if (expanderList.Status == 200)
+                    if (productResponse.Status == 200)
                     {
-                        return expanderList.Data;
+                        return productResponse.Data;
                     }
                 }
 

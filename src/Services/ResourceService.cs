@@ -12,12 +12,10 @@ namespace Ralsarex.ZalviDex.Services
         public static string GetResourceText(Assembly assembly, string resource)
         {
             var stream = assembly.GetManifestResourceStream(resource);
-            var text = "";
-            using (var reader = new System.IO.StreamReader(stream))
+            using (var reader = new StreamReader(stream))
             {
-                text = reader.ReadToEnd();
+                return reader.ReadToEnd();
             }
-            return text;
         }
     }
 }

@@ -66,14 +66,14 @@ namespace Ralsarex.ZalviDex.Services
             set { keyValueStorageService.SetInt("LAST_SEEN_VERSION", value); }
         }
 
-        public System.DateTime FirstRunDate
+        public DateTime FirstRunDate
         {
             // DateTime.MaxValue means no first-run date was ever stored.
             get { return keyValueStorageService.GetDateTime("FIRST_RUN_DATE", DateTime.MaxValue); }
             set { keyValueStorageService.SetDateTime("FIRST_RUN_DATE", value); }
         }
 
-        public System.Boolean IsTimeToShowPollLink()
+        public bool IsTimeToShowPollLink()
         {
             // Once the user has been sent to the survey, the link never shows again.
             if (keyValueStorageService.GetBool("POLL_REDIRECTED", false)) { return false; }
