@@ -185,40 +185,28 @@ namespace Ralsarex.ZalviDex.Data
 
     public bool HasAnyPill()
     {
-      bool result = false;
-
       using (var conn = this.sql.GetConnection())
       {
-        result = conn.Table<PillDay>().Any();
+        return conn.Table<PillDay>().Any();
       }
-
-      return result;
     }
 
     public bool HasCycleStartPill()
     {
-      bool result = false;
-
       using (var conn = this.sql.GetConnection())
       {
-        result = conn.Table<PillDay>().Any(p => p.DayStatus == DayStatus.CYCLE_START);
+        return conn.Table<PillDay>().Any(p => p.DayStatus == DayStatus.CYCLE_START);
       }
-
-      return result;
     }
 
     public bool WasLastDaysRegular(DateTime sinceDate)
     {
-      bool result = false;
-
       using (var conn = this.sql.GetConnection())
       {
         // True when at least one day after sinceDate has a status other than TAKEN, so late or
         // jumped pills also make it true. A day exactly on sinceDate is not checked.
-        result = conn.Table<PillDay>().Any(p => p.Status != PillStatus.TAKEN && p.Date > sinceDate);
+        return conn.Table<PillDay>().Any(p => p.Status != PillStatus.TAKEN && p.Date > sinceDate);
       }
-
-      return result;
     }
 
     public ICollection<PillDay> GetPillsSince(DateTime since)
@@ -334,15 +322,11 @@ namespace Ralsarex.ZalviDex.Data
 
     public bool HasAnyPillTakenAfter(DateTime afterDate)
     {
-      bool result = false;
-
       using (var conn = this.sql.GetConnection())
       {
         // Only TAKEN and TAKEN_LATE count here; JUMPED does not, unlike GetLastPillTaken.
-        result = conn.Table<PillDay>().Any(p => p.Date >= afterDate && (p.Status == PillStatus.TAKEN || p.Status == PillStatus.TAKEN_LATE));
+        return conn.Table<PillDay>().Any(p => p.Date >= afterDate && (p.Status == PillStatus.TAKEN || p.Status == PillStatus.TAKEN_LATE));
       }
-
-      return result;
     }
 
     public ICollection<AgendaEvent> GetAgendaEventAtNextDays()
