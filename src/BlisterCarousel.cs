@@ -36,7 +36,7 @@ namespace Ralsarex.ZalviDex
         {
             BlisterCarousel bc = (BlisterCarousel)bindableObject;
             if (oldValue is System.Collections.ObjectModel.ObservableCollection<BlisterViewModel> oldBlisters)
-                oldBlisters.CollectionChanged -= bc.ObCollection_CollectionChanged;
+                oldBlisters.CollectionChanged -= bc.Blisters_CollectionChanged;
             bc.BlistersChanged();
         });
 
@@ -94,7 +94,7 @@ namespace Ralsarex.ZalviDex
         {
             // The 300 ms wait lets the item list settle before looking it up by index. An index
             // outside the list, including -1, clears the selection.
-            await Task.Delay(300);;
+            await Task.Delay(300);
             this.SelectedBlister = SelectedIndex > -1 && SelectedIndex < Blisters.Count ? Blisters.ElementAt(SelectedIndex) : null;
         }
 
@@ -135,11 +135,10 @@ namespace Ralsarex.ZalviDex
         {
             // Removing before adding keeps one handler when the same collection is assigned again.
             // A collection assigned earlier lost its handler when it was replaced.
-            if(Blisters is System.Collections.ObjectModel.ObservableCollection<BlisterViewModel>)
+            if(Blisters is System.Collections.ObjectModel.ObservableCollection<BlisterViewModel> observableBlisters)
             {
-                var oblisters = Blisters as System.Collections.ObjectModel.ObservableCollection<BlisterViewModel>;
-                oblisters.CollectionChanged -= ObCollection_CollectionChanged;
-                oblisters.CollectionChanged += ObCollection_CollectionChanged;
+                observableBlisters.CollectionChanged -= Blisters_CollectionChanged;
+                observableBlisters.CollectionChanged += Blisters_CollectionChanged;
             }
             // Rebuilds every view from scratch; a null list throws here.
             _stack.Children.Clear();
@@ -149,7 +148,7 @@ namespace Ralsarex.ZalviDex
             }
         }
 
-        private void ObCollection_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        private void Blisters_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             // A reset clears the views and moves the selection back to the first index. Replace
             // and Move rebuild every view in the list's order.

@@ -67,15 +67,15 @@ namespace Ralsarex.ZalviDex.ViewModels
         {
             var blisterNumber = 1;
             var result = new List<BlisterViewModel>();
-            var currentBliter = new BlisterViewModel(blisterNumber, pillTappedAction);
-            result.Add(currentBliter);
+            var currentBlister = new BlisterViewModel(blisterNumber, pillTappedAction);
+            result.Add(currentBlister);
 
             var takenPills = pills.OrderBy(p => p.Date);
             var count = 0;
             
             foreach(var pil in takenPills)
             {
-                currentBliter.Pills.Add(new PillDayViewModel(pil));
+                currentBlister.Pills.Add(new PillDayViewModel(pil));
                 count++;
 
                 // A new blister starts after every 30th pill unless that pill is a CYCLE_START.
@@ -84,8 +84,8 @@ namespace Ralsarex.ZalviDex.ViewModels
                 if (count % 30 == 0 && pil.DayStatus != DayStatus.CYCLE_START)
                 {
                     blisterNumber++;
-                    currentBliter = new BlisterViewModel(blisterNumber, pillTappedAction);
-                    result.Add(currentBliter);
+                    currentBlister = new BlisterViewModel(blisterNumber, pillTappedAction);
+                    result.Add(currentBlister);
                 }
             }
 
@@ -100,12 +100,12 @@ namespace Ralsarex.ZalviDex.ViewModels
                 startDate = lastPillRegistered.AddDays(1);
             }
 
-            currentBliter.Fill(startDate);
+            currentBlister.Fill(startDate);
 
             // With no recorded pills the single blister begins today and its first day is marked
             // as the cycle start.
             if (pills.Count == 0)
-                currentBliter.Pills.First().PillDay.DayStatus = DayStatus.CYCLE_START;
+                currentBlister.Pills.First().PillDay.DayStatus = DayStatus.CYCLE_START;
 
             return result;
         }
