@@ -60,7 +60,7 @@ namespace Ralsarex.ZalviDex
                 this.GoToLastBlister();
             }            
 
-            if (Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.iOS)
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 // Shows the what's-new notes only on iOS. The notes appear when 31 is greater than
                 // the stored last seen version, and afterwards 31 is stored so they appear once.

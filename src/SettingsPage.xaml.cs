@@ -216,8 +216,7 @@ namespace Ralsarex.ZalviDex
 			get
 			{
 
-				TimeSpan configuredTime = new TimeSpan();
-				configuredTime = new TimeSpan(CycleService.Instance.TakePillConfiguredHourLOCAL_DAYLIGHT, CycleService.Instance.TakePillConfiguredMinuteLOCAL, 0);
+				TimeSpan configuredTime = new TimeSpan(CycleService.Instance.TakePillConfiguredHourLOCAL_DAYLIGHT, CycleService.Instance.TakePillConfiguredMinuteLOCAL, 0);
 				return string.Format(ZalviDex.Resources.AlarmIsOn, configuredTime.ToString(@"hh\:mm"));
 			}
 		}

@@ -92,7 +92,7 @@ namespace Ralsarex.ZalviDex
         public void NavigateBack(Object sender, EventArgs e){
             // While the app blocks going back, the click does nothing, for modal and normal pages
             // alike.
-            if(((App)App.Current).BlockBackButton == true){
+            if(((App)App.Current).BlockBackButton){
                 return;
             }
             if (IsModal){
@@ -102,7 +102,6 @@ namespace Ralsarex.ZalviDex
 			// Pops the page that holds this bar; the returned task is not awaited, so the handler
 			// returns before the pop completes.
 			base.Navigation.PopAsync();
-            return;
         }
 
         public bool IsBackButtonVisible{

@@ -475,7 +475,7 @@ namespace Ralsarex.ZalviDex.Controls
                 // the time of day carried in CurrentDate does not matter.
                 Xamarin.Forms.Color dayFrameBorderColor = (DateTime.Today == thisDate.Date) ? MarkedDayBorder : BorderColor;
                 DateFrames[i].BorderColor = dayFrameBorderColor;
-                UpdateDate((Xamarin.Forms.Frame)DateFrames[i], thisDate);
+                UpdateDate(DateFrames[i], thisDate);
 
                 // The cast uses "as" with a null check, so a first recognizer of another type is
                 // skipped instead of throwing.
