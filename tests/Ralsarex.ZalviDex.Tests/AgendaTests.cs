@@ -9,7 +9,7 @@ using static Ralsarex.ZalviDex.Tests.PhoneUser;
 
 namespace Ralsarex.ZalviDex.Tests
 {
-    /// <summary>Jobs 21 to 25: the agenda.</summary>
+    /// <summary>The agenda.</summary>
     public class AgendaTests
     {
         static DateTime Today => DateTime.Today;

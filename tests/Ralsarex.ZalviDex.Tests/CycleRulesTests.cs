@@ -6,7 +6,7 @@ using static Ralsarex.ZalviDex.Tests.PhoneUser;
 
 namespace Ralsarex.ZalviDex.Tests
 {
-    /// <summary>The cycle rules the main page jobs rest on: phases, suggested actions, pause,
+    /// <summary>The cycle rules the main page rests on: phases, suggested actions, pause,
     /// protection, undo and bleeding.</summary>
     public class CycleRulesTests
     {

@@ -8,7 +8,7 @@ using static Ralsarex.ZalviDex.Tests.PhoneUser;
 
 namespace Ralsarex.ZalviDex.Tests
 {
-    /// <summary>Jobs 26 to 30: information, backup and buying, with the stand-in servers.</summary>
+    /// <summary>Information, backup and buying, with the stand-in servers.</summary>
     public class InformationAndBuyTests : IDisposable
     {
         HttpListener server;

@@ -7,7 +7,7 @@ using static Ralsarex.ZalviDex.Tests.PhoneUser;
 
 namespace Ralsarex.ZalviDex.Tests
 {
-    /// <summary>Jobs 5 to 18: the main page.</summary>
+    /// <summary>The main page.</summary>
     public class MainPageTests
     {
         static DateTime Today => CalendarService.Today;

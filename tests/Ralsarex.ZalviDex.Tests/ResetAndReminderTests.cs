@@ -7,7 +7,7 @@ using static Ralsarex.ZalviDex.Tests.PhoneUser;
 
 namespace Ralsarex.ZalviDex.Tests
 {
-    /// <summary>Jobs 4, 19 and 20: configuring the cycle, the settings and the reminder.</summary>
+    /// <summary>Configuring the cycle, the settings and the reminder.</summary>
     public class ResetAndReminderTests
     {
         static DateTime Today => CalendarService.Today;

@@ -4,7 +4,7 @@ using static Ralsarex.ZalviDex.Tests.PhoneUser;
 
 namespace Ralsarex.ZalviDex.Tests
 {
-    /// <summary>Jobs 1 to 3: start, terms of use, tutorial.</summary>
+    /// <summary>Start, terms of use, tutorial.</summary>
     public class StartTests
     {
         [Fact]
